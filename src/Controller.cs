@@ -1,11 +1,7 @@
 using UnityEngine;
-using Telretor.Application.Advertising;
-using Telretor.Application.Common;
 using Telretor.Application.Entities;
-using Telretor.Application.Figures;
 using Telretor.Application.Popups;
 using Telretor.Application.Screens;
-using Telretor.Application.Storages;
 
 namespace Telretor.Application
 {
@@ -124,7 +120,7 @@ namespace Telretor.Application
             // The orthographic view is centred on the origin, not on the camera's position.
             // Example: size 5 on a 1920x1080 screen gives height 10 and width about 17.78, so
             // GetBoundsMax returns about (8.89, 5).
-            float aspect = (float)Screen.width / (float)Screen.height;
+            float aspect = (float)UnityEngine.Screen.width / (float)UnityEngine.Screen.height;
             float height = cameras.main.GetComponent<Camera>().orthographicSize * 2f;
             Bounds bounds = new Bounds(new Vector3(0f, 0f, 0f), new Vector3(height * aspect, height, 0f));
             return bounds;
@@ -139,11 +135,11 @@ namespace Telretor.Application
         }
         public virtual float GetWidth()
         {
-            return Screen.width;
+            return UnityEngine.Screen.width;
         }
         public virtual float GetHeight()
         {
-            return Screen.height;
+            return UnityEngine.Screen.height;
         }
         /// <summary>
         /// Screen pixels, with the origin at the bottom-left.

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Telretor.Popups;
-using Telretor.Popups.Tasks;
-using Telretor.Animations;
 using Telretor.Application.UI;
 using Telretor.Application.Entities;
 

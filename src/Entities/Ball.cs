@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using DG.Tweening;
 using DG.Tweening.Core;
-using DG.Tweening.Plugins.Core.PathCore;
-using Stores;
 using Telretor;
 
 namespace Telretor.Application.Entities

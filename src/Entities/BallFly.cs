@@ -1,5 +1,4 @@
 using UnityEngine;
-using Stores;
 using DG.Tweening;
 
 namespace Telretor.Application.Entities

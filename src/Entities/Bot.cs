@@ -127,13 +127,13 @@ namespace Telretor.Application.Entities {
             bool isMoveRight = false;
             bool isMoveLeft = false;
 
-            deltaX = x - this.position.GetPositionX(this);
-            deltaZ = z - this.position.GetPositionZ(this) - 1.5f;
+            deltaX = x - Node_Position.GetPositionX(this);
+            deltaZ = z - Node_Position.GetPositionZ(this) - 1.5f;
             // This is the time to cover the distance at current speed. For example, 15 units at
             // speed 30 gives 0.5 s.
             deltaZtime = deltaZ * (1.0f / (float)this.GetSpeed());
 
-            X1 = this.position.GetPositionX(this);
+            X1 = Node_Position.GetPositionX(this);
 
             lastPX = x;
             lastPZ = z;
@@ -141,7 +141,7 @@ namespace Telretor.Application.Entities {
             // Scans leftward from 1.55 past the obstacle to the track edge at -4.5, in 0.1 steps.
             // It stops at the first blocking shape that lies nearer than the obstacle.
             for (float x2 = x - 1.55f; x2 >= -4.5f; x2 -= iterator) {
-                Collider[] colliders = Physics.OverlapBox(new Vector3(x2, this.position.GetPositionY(this) - 0.5f, this.position.GetPositionZ(this) + this.vision.size.z / 2.0f - 0.5f), new Vector3(0.5f, 1.0f, this.vision.size.z / 2.0f + 0.5f), Quaternion.identity, LayerMask.GetMask("SHAPE"), QueryTriggerInteraction.Ignore);
+                Collider[] colliders = Physics.OverlapBox(new Vector3(x2, Node_Position.GetPositionY(this) - 0.5f, Node_Position.GetPositionZ(this) + this.vision.size.z / 2.0f - 0.5f), new Vector3(0.5f, 1.0f, this.vision.size.z / 2.0f + 0.5f), Quaternion.identity, LayerMask.GetMask("SHAPE"), QueryTriggerInteraction.Ignore);
 
                 if (colliders.Length <= 0) {
                     listPositions.Add(x2);
@@ -164,7 +164,7 @@ namespace Telretor.Application.Entities {
 
             // Scans rightward in the same way up to +4.5.
             for (float x2 = x + 1.55f; x2 <= 4.5f; x2 += iterator) {
-                Collider[] colliders = Physics.OverlapBox(new Vector3(x2, this.position.GetPositionY(this) - 0.5f, this.position.GetPositionZ(this) + this.vision.size.z / 2.0f - 0.5f), new Vector3(0.5f, 1.0f, this.vision.size.z / 2.0f + 0.5f), Quaternion.identity, LayerMask.GetMask("SHAPE"), QueryTriggerInteraction.Ignore);
+                Collider[] colliders = Physics.OverlapBox(new Vector3(x2, Node_Position.GetPositionY(this) - 0.5f, Node_Position.GetPositionZ(this) + this.vision.size.z / 2.0f - 0.5f), new Vector3(0.5f, 1.0f, this.vision.size.z / 2.0f + 0.5f), Quaternion.identity, LayerMask.GetMask("SHAPE"), QueryTriggerInteraction.Ignore);
 
                 if (colliders.Length <= 0) {
                     listPositions.Add(x2);
@@ -248,8 +248,8 @@ namespace Telretor.Application.Entities {
                     StopTween("move.custom");
 
                     this.Sequence(
-                        this.animation_move.MoveBy(this, deltaZtime / (isFigureNodeAnimate ? 2 : 1), X2 - X1, 0.0D, 0.0D),
-                        this.flow.Finish(this, delegate {
+                        Tweener_Move.MoveBy(this, deltaZtime / (isFigureNodeAnimate ? 2 : 1), X2 - X1, 0.0D, 0.0D),
+                        Tweener_Misc.Finish(this, delegate {
                             OnVisionEnable();
 
                             // After dodging, the bot drifts to a random X, chosen so its final
@@ -257,12 +257,12 @@ namespace Telretor.Application.Entities {
                             float X3 = Math.Random(-4.5f - Mathf.Min(0.0f, this.transform.position.x), 4.5f - Mathf.Max(0.0f, this.transform.position.x));
 
                             this.Sequence(
-                                this.flow.Delay(this, 0.2f),
-                                this.animation_move.MoveBy(this, Mathf.Abs(X3), X3, 0.0D, 0.0D),
-                                this.misc.Name(this, "move.custom")
+                                Tweener_Delay.Delay(this, 0.2f),
+                                Tweener_Move.MoveBy(this, Mathf.Abs(X3), X3, 0.0D, 0.0D),
+                                Tweener_Misc.Name(this, "move.custom")
                             );
                         }),
-                        this.misc.Name(this, "move")
+                        Tweener_Misc.Name(this, "move")
                     );
 
                     // Vision is off during the dodge so new triggers don't start a competing move.
@@ -281,7 +281,7 @@ namespace Telretor.Application.Entities {
             if (this.transform.position.z < controller.race.GetTrackDistance()) {
                 // The forward velocity never drops below speed until the track end. Sideways
                 // velocity is kept for the tween moves.
-                this.physics.SetVelocity(this, this.physics.GetVelocityX(this), this.physics.GetVelocityY(this), Math.Max(this.physics.GetVelocityZ(this), this.GetSpeed()));
+                Node_Physics.SetVelocity(this, Node_Physics.GetVelocityX(this), Node_Physics.GetVelocityY(this), Math.Max(Node_Physics.GetVelocityZ(this), this.GetSpeed()));
             }
 
             base.UpdateVelocity();

@@ -79,22 +79,22 @@ namespace Telretor.Application.Entities {
             // flow one second later.
             this.controller.Spawn(
                 this.controller.Sequence(
-                    this.flow.Finish(this, delegate {
+                    Tweener_Misc.Finish(this, delegate {
                         this.controller.cameras.main.Sequence(
-                            this.animation_move.Move(this.controller.cameras.main, 0.1f, this.position.GetPositionX(this.controller.cameras.main), this.position.GetPositionY(this.controller.cameras.main), this.position.GetPositionZ(this.controller.cameras.main) + 5.0f).SetEase(Ease.InOutSine),
-                            this.flow.Delay(this.controller.cameras.main, 0.8f),
-                            this.animation_move.Move(this.controller.cameras.main, 0.8f, this.position.GetPositionX(this.controller.cameras.main), this.position.GetPositionY(this.controller.cameras.main), this.position.GetPositionZ(this.controller.cameras.main) - 5.0f).SetEase(Ease.InOutSine)
+                            Tweener_Move.Move(this.controller.cameras.main, 0.1f, Node_Position.GetPositionX(this.controller.cameras.main), Node_Position.GetPositionY(this.controller.cameras.main), Node_Position.GetPositionZ(this.controller.cameras.main) + 5.0f).SetEase(Ease.InOutSine),
+                            Tweener_Delay.Delay(this.controller.cameras.main, 0.8f),
+                            Tweener_Move.Move(this.controller.cameras.main, 0.8f, Node_Position.GetPositionX(this.controller.cameras.main), Node_Position.GetPositionY(this.controller.cameras.main), Node_Position.GetPositionZ(this.controller.cameras.main) - 5.0f).SetEase(Ease.InOutSine)
                         );
                     })
                 ),
                 this.controller.Sequence(
-                    this.flow.Finish(this.controller, delegate {
+                    Tweener_Misc.Finish(this.controller, delegate {
                         if (controller.counter.reset) {
                             this.controller.cameras.main.GetComponent<Telretor.Post.Grayscale>().Animate(1.0D, 1.0D);
                         }
                     }),
-                    this.flow.Delay(this.controller, 1.0D),
-                    this.flow.Finish(this.controller, delegate {
+                    Tweener_Delay.Delay(this.controller, 1.0D),
+                    Tweener_Misc.Finish(this.controller, delegate {
                         // The player may revive only while reviveTime is below 3. After that, the
                         // game goes straight to FINISH.
                         if (this.controller.counter.reviveTime < 3) {
@@ -124,9 +124,9 @@ namespace Telretor.Application.Entities {
                         Vibration.Vibrate(Vibration.Style.SMALL);
 
                         this.Sequence(                        
-                            this.flow.Delay(this, 0.3D),
-                            this.animation_scale.Scale(this, 0.0D, 1.0D),
-                            this.misc.Name(this, "collision.plane")
+                            Tweener_Delay.Delay(this, 0.3D),
+                            Tweener_Scale.Scale(this, 0.0D, 1.0D),
+                            Tweener_Misc.Name(this, "collision.plane")
                         );
                     }
                     break;
@@ -143,9 +143,9 @@ namespace Telretor.Application.Entities {
                         Vibration.Vibrate(Vibration.Style.SMALL);
 
                         this.Sequence(
-                            this.flow.Delay(this, 0.3D),
-                            this.animation_scale.Scale(this, 0.0D, 1.0D),
-                            this.misc.Name(this, "collision.plane")
+                            Tweener_Delay.Delay(this, 0.3D),
+                            Tweener_Scale.Scale(this, 0.0D, 1.0D),
+                            Tweener_Misc.Name(this, "collision.plane")
                         );
                     }
                     break;
@@ -160,10 +160,10 @@ namespace Telretor.Application.Entities {
                     this.controller.cameras.main.transform.parent.GetComponent<Node>().StopTweens();
                     this.controller.cameras.main.transform.parent.GetComponent<Node>().Spawn(
                         this.controller.cameras.main.transform.parent.GetComponent<Node>().Sequence(
-                            this.animation_move.Move(this.controller.cameras.main.transform.parent.GetComponent<Node>(), 0.5f, 0.0f, -1.2f, 0.0f)
+                            Tweener_Move.Move(this.controller.cameras.main.transform.parent.GetComponent<Node>(), 0.5f, 0.0f, -1.2f, 0.0f)
                         ),
                         this.controller.cameras.main.transform.parent.GetComponent<Node>().Sequence(
-                            this.animation_rotate.Rotate(this.controller.cameras.main.transform.parent.GetComponent<Node>(), 0.5f, 0.0f, 0.0f, 0.0f)
+                            Tweener_Rotate.Rotate(this.controller.cameras.main.transform.parent.GetComponent<Node>(), 0.5f, 0.0f, 0.0f, 0.0f)
                         )
                     );
                     break;
@@ -171,10 +171,10 @@ namespace Telretor.Application.Entities {
                     this.controller.cameras.main.transform.parent.GetComponent<Node>().StopTweens();
                     this.controller.cameras.main.transform.parent.GetComponent<Node>().Spawn(
                         this.controller.cameras.main.transform.parent.GetComponent<Node>().Sequence(
-                            this.animation_move.Move(this.controller.cameras.main.transform.parent.GetComponent<Node>(), 0.5f, 0.0f, 0.0f, 0.0f)
+                            Tweener_Move.Move(this.controller.cameras.main.transform.parent.GetComponent<Node>(), 0.5f, 0.0f, 0.0f, 0.0f)
                         ),
                         this.controller.cameras.main.transform.parent.GetComponent<Node>().Sequence(
-                            this.animation_rotate.Rotate(this.controller.cameras.main.transform.parent.GetComponent<Node>(), 0.5f, 0.0f, 0.0f, 0.0f)
+                            Tweener_Rotate.Rotate(this.controller.cameras.main.transform.parent.GetComponent<Node>(), 0.5f, 0.0f, 0.0f, 0.0f)
                         )
                     );
                     break;
@@ -200,8 +200,8 @@ namespace Telretor.Application.Entities {
                 lastShape = shape;
 
                 Sequence(
-                    this.flow.Delay(this, 0.1f),
-                    this.flow.Finish(this, delegate {
+                    Tweener_Delay.Delay(this, 0.1f),
+                    Tweener_Misc.Finish(this, delegate {
                         shape.gameObject.GetComponent<BoxCollider>().enabled = true;
                     })
                 );
@@ -229,7 +229,7 @@ namespace Telretor.Application.Entities {
             switch (this.controller.state) {
                 case Controller.State.GAME:
                     if (this.transform.position.z < controller.race.GetTrackDistance()) {
-                        this.physics.SetVelocity(this, 0.0D, this.physics.GetVelocityY(this), Math.Max(this.physics.GetVelocityZ(this), this.GetSpeed()));
+                        Node_Physics.SetVelocity(this, 0.0D, Node_Physics.GetVelocityY(this), Math.Max(Node_Physics.GetVelocityZ(this), this.GetSpeed()));
                     } else {
                         // Reaching the track distance ends the race once. Setting NONE stops this
                         // branch repeating, then the music fades over 1 s.
@@ -238,8 +238,8 @@ namespace Telretor.Application.Entities {
                         this.StopFly();
 
                         this.controller.Sequence(
-                            this.flow.Delay(this.controller, 1.0D),
-                            this.flow.Finish(this.controller, delegate {
+                            Tweener_Delay.Delay(this.controller, 1.0D),
+                            Tweener_Misc.Finish(this.controller, delegate {
                                 this.controller.ChangeState(Controller.State.FINISH);
                             })
                         );
@@ -298,9 +298,9 @@ namespace Telretor.Application.Entities {
                     stop = 3.5f;
                 }
 
-                this.position.SetPositionY(this, stop);
+                Node_Position.SetPositionY(this, stop);
 
-                this.position.SetPosition(this.ballFly, this.position.GetPositionX(this), this.position.GetPositionY(this), this.position.GetPositionZ(this));
+                Node_Position.SetPosition(this.ballFly, Node_Position.GetPositionX(this), Node_Position.GetPositionY(this), Node_Position.GetPositionZ(this));
                 if (this.flyTime <= 0.0f) {
                     StopFly();
                 }
@@ -329,8 +329,8 @@ namespace Telretor.Application.Entities {
 
         public void playBombPs() {
             // The bomb effect starts 5 ahead at height 3 and travels to 50 ahead over 0.5 s.
-            this.position.SetPosition(psGiftBomb.GetComponent<Node>(), this.position.GetPositionX(this), 3.0f, this.position.GetPositionZ(this) + 5.0f);
-            this.animation_move.Move(psGiftBomb.GetComponent<Node>(), 0.5, this.position.GetPositionX(this), 3.0f, this.position.GetPositionZ(this) + 50.0f);
+            Node_Position.SetPosition(psGiftBomb.GetComponent<Node>(), Node_Position.GetPositionX(this), 3.0f, Node_Position.GetPositionZ(this) + 5.0f);
+            Tweener_Move.Move(psGiftBomb.GetComponent<Node>(), 0.5, Node_Position.GetPositionX(this), 3.0f, Node_Position.GetPositionZ(this) + 50.0f);
             this.psGiftBomb.Play();
         }
 

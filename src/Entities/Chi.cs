@@ -72,21 +72,21 @@ namespace Telretor.Application.Entities {
             // Even odds of starting up or down. The yoyo loop then alternates between the two.
             if (Math.Probably(50.0)) {
                 this.isMoveDown = true;
-                this.position.SetPositionY(this.main, 0.0D);
+                Node_Position.SetPositionY(this.main, 0.0D);
             } else {
                 this.isMoveDown = false;
-                this.position.SetPositionY(this.main, -2.5D);
+                Node_Position.SetPositionY(this.main, -2.5D);
             }
 
             // The Finish runs first, so the flag flips before the move target is read.
             this.main.Sequence(
-                this.flow.Finish(this.main, delegate {
+                Tweener_Misc.Finish(this.main, delegate {
                     this.isMoveDown = !this.isMoveDown;
                 }),
-                this.animation_move.Move(this.main, 0.2f, this.position.GetPositionX(this.main), this.isMoveDown ? -2.5f : 0.0f, this.position.GetPositionZ(this.main)).SetEase(Ease.InOutSine),
-                this.flow.Delay(this.main, 0.2f),
-                this.misc.Name(this.main, "chiMoveUpAndDown"),
-                this.misc.Loops(this.main, LoopType.Yoyo)
+                Tweener_Move.Move(this.main, 0.2f, Node_Position.GetPositionX(this.main), this.isMoveDown ? -2.5f : 0.0f, Node_Position.GetPositionZ(this.main)).SetEase(Ease.InOutSine),
+                Tweener_Delay.Delay(this.main, 0.2f),
+                Tweener_Misc.Name(this.main, "chiMoveUpAndDown"),
+                Tweener_Misc.Loops(this.main, LoopType.Yoyo)
             );
         }
 

@@ -21,8 +21,8 @@ namespace Telretor.Application.Entities {
             this.isDied = false;
             
             this.Sequence(
-                this.animation_rotate.RotateBy(this, (double)Math.Random(0.1f, 0.2f), 0, 180, 0),
-                this.misc.Loops(this, LoopType.Incremental)
+                Tweener_Rotate.RotateBy(this, (double)Math.Random(0.1f, 0.2f), 0, 180, 0),
+                Tweener_Misc.Loops(this, LoopType.Incremental)
             );
         }
 
@@ -34,12 +34,12 @@ namespace Telretor.Application.Entities {
             }
 
             // While flying, a coin within 0.8 on Z is flung 20 units ahead and counted once.
-            if (!this.inMagnet && this.controller.character.IsInFly() && Math.Abs(this.position.GetPositionZ(this) - this.position.GetPositionZ(this.controller.character)) <= 0.8D) {
+            if (!this.inMagnet && this.controller.character.IsInFly() && Math.Abs(Node_Position.GetPositionZ(this) - Node_Position.GetPositionZ(this.controller.character)) <= 0.8D) {
                 this.inMagnet = true;
 
                 this.Sequence(
-                    this.animation_move.Move(this, 0.1f, this.position.GetPositionX(this.controller.character), this.position.GetPositionY(this.controller.character), this.position.GetPositionZ(this.controller.character) + 20.0f),
-                    this.flow.Finish(this, delegate {
+                    Tweener_Move.Move(this, 0.1f, Node_Position.GetPositionX(this.controller.character), Node_Position.GetPositionY(this.controller.character), Node_Position.GetPositionZ(this.controller.character) + 20.0f),
+                    Tweener_Misc.Finish(this, delegate {
                         // A coin destroyed while flying away is not counted a second time.
                         if (!this.isDied) {
                             this.controller.counter.OnCoin(1);
@@ -60,19 +60,19 @@ namespace Telretor.Application.Entities {
 
             Node decoration = this.controller.elements.coin.destroyDecoration1.Create();
 
-            this.position.SetPosition(decoration, this.position.GetPosition(this));
-            this.rotation.SetRotation(decoration, -90, 0, 0);
-            this.scale.SetScale(decoration, 0.0f);
-            this.color.SetFade(decoration, 1.0f);
+            Node_Position.SetPosition(decoration, Node_Position.GetPosition(this));
+            Node_Rotation.SetRotation(decoration, -90, 0, 0);
+            Node_Scale.SetScale(decoration, 0.0f);
+            Node_Color.SetFade(decoration, 1.0f);
 
             // The burst scales up and fades over 0.5 s, then destroys itself.
             decoration.Spawn(
                 decoration.Sequence(
-                    decoration.animation_scale.Scale(decoration, 0.5f, 5.0f)
+                    Tweener_Scale.Scale(decoration, 0.5f, 5.0f)
                 ),
                 decoration.Sequence(
-                    decoration.animation_color.Fade(decoration, 0.5f, 0.0f),
-                    decoration.flow.Finish(decoration, delegate {
+                    Tweener_Color.Fade(decoration, 0.5f, 0.0f),
+                    Tweener_Misc.Finish(decoration, delegate {
                         decoration.Destroy();
                     })
                 )

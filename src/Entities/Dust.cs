@@ -25,7 +25,7 @@ namespace Telretor.Application.Entities {
             base.Update();
 
             // Moves toward −Z by speed every frame, so drift depends on frame rate.
-            this.position.SetPosition(this, this.position.GetPositionX(this), this.position.GetPositionY(this), this.position.GetPositionZ(this) - this.speed);
+            Node_Position.SetPosition(this, Node_Position.GetPositionX(this), Node_Position.GetPositionY(this), Node_Position.GetPositionZ(this) - this.speed);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Telretor.Application.Misc
 		/// </summary>
 		public virtual int GetTime()
 		{
-			return Storage.GetInt("promotion.bcDay") + Times.Hours(24);
+			return Storage.GetInt("promotion.time") + Times.Hours(24);
 		}
 
 		protected override void Update()

@@ -114,8 +114,8 @@ namespace Telretor.Application.Popups
         {
             switch (Sound.state)
             {
-                case Sound.State.ENABLE:  Node_Misc.ChangeSprite(buttons.sound.icon, sprites.soundEnable);  break;
-                case Sound.State.DISABLE: Node_Misc.ChangeSprite(buttons.sound.icon, sprites.soundDisable); break;
+                case Sound.State.ENABLED:  Node_Misc.ChangeSprite(buttons.sound.icon, sprites.soundEnable);  break;
+                case Sound.State.DISABLED: Node_Misc.ChangeSprite(buttons.sound.icon, sprites.soundDisable); break;
             }
         }
 
@@ -123,8 +123,8 @@ namespace Telretor.Application.Popups
         {
             switch (Music.state)
             {
-                case Music.State.ENABLE:  Node_Misc.ChangeSprite(buttons.music.icon, sprites.musicEnable);  break;
-                case Music.State.DISABLE: Node_Misc.ChangeSprite(buttons.music.icon, sprites.musicDisable); break;
+                case Music.State.ENABLED:  Node_Misc.ChangeSprite(buttons.music.icon, sprites.musicEnable);  break;
+                case Music.State.DISABLED: Node_Misc.ChangeSprite(buttons.music.icon, sprites.musicDisable); break;
             }
         }
 

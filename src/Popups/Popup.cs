@@ -1,5 +1,4 @@
 using UnityEngine;
-using Telretor.Animations;
 
 namespace Telretor.Application.Popups
 {

@@ -102,7 +102,7 @@ namespace Telretor.Application.Screens
         {
             StopFly();
             Node_Scale.SetScale(buttons.btnFly, 0);
-            if (controller.gameType == global::Controller.GameType.NORMAL)
+            if (controller.gameType == Controller.GameType.NORMAL)
             {
                 endless.componentEndless.Destroy();
                 endless.distance.Destroy();
@@ -136,7 +136,7 @@ namespace Telretor.Application.Screens
             {
                 Tweener_Scale.Scale(buttons.btnFly, 0.5, 1);
             }
-            if (controller.gameType == global::Controller.GameType.NORMAL)
+            if (controller.gameType == Controller.GameType.NORMAL)
             {
                 // The position badge is created only after the progress bar has finished sliding
                 // from -20 to -30.
@@ -189,7 +189,7 @@ namespace Telretor.Application.Screens
                 // 0.4. Larger values clamp to full.
                 flyProgress.fillAmount = flyTime / 10;
             }
-            if (controller.gameType == global::Controller.GameType.NORMAL)
+            if (controller.gameType == Controller.GameType.NORMAL)
             {
                 // Progress is the character's z divided by the track length, e.g. z 250 on a 1000
                 // track gives 0.25.
@@ -241,9 +241,9 @@ namespace Telretor.Application.Screens
         public void BtnUseFly()
         {
             // In the menu the fly button opens the store's item tab instead of flying.
-            if (controller.state == global::Controller.State.MENU)
+            if (controller.state == Controller.State.MENU)
             {
-                controller.ChangeState(global::Controller.State.STORE);
+                controller.ChangeState(Controller.State.STORE);
                 controller.screens.store.OnTabItem();
             } else if (controller.counter.CanUseFly())
             {

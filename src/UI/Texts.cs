@@ -1,0 +1,7 @@
+namespace Telretor.Application.UI
+{
+	[System.Serializable]
+	public struct Texts
+	{
+	}
+}
