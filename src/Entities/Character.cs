@@ -220,9 +220,11 @@ namespace Telretor.Application.Entities {
         }
 
         public override void UpdateInfo(int info) {
-            // Passes whether the position changed before the base class stores the new one.
-            this.controller.screens.game.UpdateRacePosition(this.position != info);
+            // Takes whether the position changed before the base class stores the new one, and
+            // updates the label after, so it shows the new place.
+            bool update = this.position != info;
             base.UpdateInfo(info);
+            this.controller.screens.game.UpdateRacePosition(update);
         }
 
         override protected void UpdateVelocity() {

@@ -333,7 +333,7 @@ namespace Telretor.Application.Screens
             }
             else
             {
-                controller.ShowMsg("Not Enough Gems");
+                controller.ShowMsg(I18NManager.Instance.GetValue("Not Enough Gems"));
             }
 
 		}
@@ -349,7 +349,7 @@ namespace Telretor.Application.Screens
             }
             else
             {
-                controller.ShowMsg("Not Enough Gems");
+                controller.ShowMsg(I18NManager.Instance.GetValue("Not Enough Gems"));
             }
 
 		}

@@ -139,7 +139,7 @@ namespace Telretor.Application.UI.Store
 							Tweener_Move.MoveBy(this.element, 0.1, -10, 0).SetEase(Ease.InSine)
 						);
 
-                        controller.ShowMsg("Not Enough Gems");
+                        controller.ShowMsg(I18NManager.Instance.GetValue("Not Enough Gems"));
 						Sound.Play(audio_error);
 					}
 					break;

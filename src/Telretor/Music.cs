@@ -1,0 +1,47 @@
+using UnityEngine;
+
+namespace Telretor
+{
+	/// <summary>
+	/// Background music, played only while music is enabled. The state is kept in Storage.
+	/// </summary>
+	public static class Music
+	{
+		public enum State
+		{
+			ENABLE,
+			DISABLE,
+			ENABLED = ENABLE,
+			DISABLED = DISABLE
+		}
+
+		public static State state
+		{
+			get
+			{
+				return (State) Storage.GetInt("music.state");
+			}
+		}
+
+		public static void ChangeState()
+		{
+			Storage.SetInt("music.state", (int) (state == State.ENABLE ? State.DISABLE : State.ENABLE));
+			Storage.Save();
+		}
+
+		public static void Play(AudioSource source, double volume, double pitch)
+		{
+			if(state == State.ENABLE)
+			{
+				source.volume = (float) volume;
+				source.pitch = (float) pitch;
+				source.Play();
+			}
+		}
+
+		public static void Stop(AudioSource source)
+		{
+			source.Stop();
+		}
+	}
+}
