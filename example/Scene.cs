@@ -151,7 +151,9 @@ public static class Scene
     {
         GameObject go = ball.gameObject;
         go.tag = tag;
-        go.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY | RigidbodyConstraints.FreezeRotationZ;
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.mass = 5;
+        body.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY | RigidbodyConstraints.FreezeRotationZ;
         Collider(go, Vector3.one, Vector3.zero, false);
         Model(go, Vector3.one, Vector3.zero);
         ball.audio.collision = Make("Collision", go.transform).AddComponent<AudioSource>();
@@ -331,6 +333,7 @@ public static class Scene
         GameObject go = Make(name, parent, parent != prefabs);
         go.tag = "TRAMPOLINE";
         go.transform.localPosition = new Vector3(x, 0, 0);
+        go.transform.localEulerAngles = new Vector3(-15, 0, 0);
         Entities.Trampoline trampoline = go.AddComponent<Entities.Trampoline>();
         Collider(go, new Vector3(3, 0.4f, 4), new Vector3(0, 0.2f, 0), false);
         Model(go, new Vector3(3, 0.4f, 4), new Vector3(0, 0.2f, 0));

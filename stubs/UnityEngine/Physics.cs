@@ -291,6 +291,12 @@ namespace UnityEngine
                         {
                             rb.velocity.y = 0f;
                         }
+                        // A box tilted up about x is a ramp: a body running onto it leaves it rising.
+                        float tilt = -colliders[j].transform.eulerAngles.x;
+                        if (tilt > 0f && rb.velocity.z > 0f)
+                        {
+                            rb.velocity.y = Math.Max(rb.velocity.y, rb.velocity.z * (float)Math.Tan(tilt * Math.PI / 180));
+                        }
                     }
                 }
             }
