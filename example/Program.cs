@@ -29,7 +29,7 @@ public static class Program
     public static void Main()
     {
         PlayerPrefs.path = "PlayerPrefs.json";
-        controller = Scene.Build();
+        Start();
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -42,7 +42,16 @@ public static class Program
         PlayerPrefs.Save();
     }
 
-    private static void Command(string line)
+    /// <summary>
+    /// Builds the scene and keeps its controller for the commands.
+    /// </summary>
+    public static Controller Start()
+    {
+        controller = Scene.Build();
+        return controller;
+    }
+
+    public static void Command(string line)
     {
         string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
         float x;

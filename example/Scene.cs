@@ -469,7 +469,7 @@ public static class Scene
         menu.spriteButtonSoundDisabled = Sprite("SoundOff");
         Entities.Application app = Ui<Entities.Application>("Application", menu.other.transform);
         app.id = "1000000000";
-        app.bundle = "com.telretor.ballrace2";
+        app.bundle = "com.example.othergame";
         menu.txtNormal = Caption(Label("Normal", t, ""), "NORMAL");
         menu.txtEndless = Caption(Label("Endless", t, ""), "ENDLESS");
         menu.normalLine = Ui<Node>("NormalLine", t, false);

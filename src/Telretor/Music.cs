@@ -9,10 +9,8 @@ namespace Telretor
 	{
 		public enum State
 		{
-			ENABLE,
-			DISABLE,
-			ENABLED = ENABLE,
-			DISABLED = DISABLE
+			ENABLED,
+			DISABLED
 		}
 
 		public static State state
@@ -25,13 +23,13 @@ namespace Telretor
 
 		public static void ChangeState()
 		{
-			Storage.SetInt("music.state", (int) (state == State.ENABLE ? State.DISABLE : State.ENABLE));
+			Storage.SetInt("music.state", (int) (state == State.ENABLED ? State.DISABLED : State.ENABLED));
 			Storage.Save();
 		}
 
 		public static void Play(AudioSource source, double volume, double pitch)
 		{
-			if(state == State.ENABLE)
+			if(state == State.ENABLED)
 			{
 				source.volume = (float) volume;
 				source.pitch = (float) pitch;

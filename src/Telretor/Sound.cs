@@ -9,10 +9,8 @@ namespace Telretor
 	{
 		public enum State
 		{
-			ENABLE,
-			DISABLE,
-			ENABLED = ENABLE,
-			DISABLED = DISABLE
+			ENABLED,
+			DISABLED
 		}
 
 		public static State state
@@ -25,7 +23,7 @@ namespace Telretor
 
 		public static void ChangeState()
 		{
-			Storage.SetInt("sound.state", (int) (state == State.ENABLE ? State.DISABLE : State.ENABLE));
+			Storage.SetInt("sound.state", (int) (state == State.ENABLED ? State.DISABLED : State.ENABLED));
 			Storage.Save();
 		}
 
@@ -36,7 +34,7 @@ namespace Telretor
 
 		public static void Play(AudioSource source)
 		{
-			if(state == State.ENABLE)
+			if(state == State.ENABLED)
 			{
 				source.Play();
 			}
@@ -44,7 +42,7 @@ namespace Telretor
 
 		public static void Play(AudioSource source, double volume, double pitch)
 		{
-			if(state == State.ENABLE)
+			if(state == State.ENABLED)
 			{
 				source.volume = (float) volume;
 				source.pitch = (float) pitch;

@@ -65,11 +65,6 @@ namespace UnityEngine
 
         #region Instantiate
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Clone(original, null);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Clone(original, parent);
@@ -77,14 +72,7 @@ namespace UnityEngine
 
         private static Object Clone(Object original, Transform parent)
         {
-            GameObject source = original is Component ? ((Component)original).gameObject : original as GameObject;
-            if (source == null)
-            {
-                Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                ObjectCloner.CopyFields(original, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), typeof(Object));
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            GameObject source = (GameObject)original;
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root = ObjectCloner.CloneTree(source, map);
             root.name = source.name + "(Clone)";
@@ -96,95 +84,12 @@ namespace UnityEngine
                     ((Component)pair.Value).OnCloned();
                 }
             }
-            Transform t = root.transform;
-            if (parent != null)
-            {
-                t.SetParent(parent, false);
-            }
-            else
-            {
-                t.localPosition = source.transform.position;
-                t.localEulerAngles = source.transform.eulerAngles;
-                t.localScale = source.transform.lossyScale;
-            }
+            root.transform.SetParent(parent, false);
             if (root.activeInHierarchy)
             {
                 GameObject.Activate(root);
             }
             return (Object)map[original];
-        }
-
-        #endregion
-
-        #region Destroy and find
-
-        public static void Destroy(Object obj)
-        {
-            DestroyImmediate(obj);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj == null)
-            {
-                return;
-            }
-            if (obj is GameObject)
-            {
-                ((GameObject)obj).DestroyTree();
-            }
-            else if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not allowed.");
-            }
-            else if (obj is Component)
-            {
-                ((Component)obj).gameObject.RemoveComponent((Component)obj);
-            }
-            else
-            {
-                obj.destroyed = true;
-            }
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] found = FindObjectsOfType<T>();
-            return found.Length > 0 ? found[0] : null;
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> found = new List<T>();
-            foreach (Object o in FindObjectsOfType(typeof(T)))
-            {
-                found.Add((T)o);
-            }
-            return found.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            List<Object> found = new List<Object>();
-            foreach (GameObject go in GameObject.all.ToArray())
-            {
-                if (!go.activeInHierarchy)
-                {
-                    continue;
-                }
-                if (type.IsInstanceOfType(go))
-                {
-                    found.Add(go);
-                }
-                foreach (Component c in go.components)
-                {
-                    if (type.IsInstanceOfType(c))
-                    {
-                        found.Add(c);
-                    }
-                }
-            }
-            return found.ToArray();
         }
 
         #endregion
@@ -325,11 +230,6 @@ namespace UnityEngine
     {
         private static readonly Dictionary<Tuple<Type, string, int>, MethodInfo> cache = new Dictionary<Tuple<Type, string, int>, MethodInfo>();
 
-        public static bool Has(object target, string message, params Type[] parameters)
-        {
-            return Find(target.GetType(), message, parameters) != null;
-        }
-
         public static void Send(Component target, string message, params object[] args)
         {
             Type[] types = new Type[args.Length];
@@ -385,10 +285,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -402,11 +298,6 @@ namespace UnityEngine
             get { return transformValue; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public bool activeSelf
         {
             get { return activeSelfValue; }
@@ -415,11 +306,6 @@ namespace UnityEngine
         public bool activeInHierarchy
         {
             get { return activeSelfValue && !destroyed && (transformValue.parent == null || transformValue.parent.gameObject.activeInHierarchy); }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
         }
 
         public void SetActive(bool value)
@@ -487,44 +373,6 @@ namespace UnityEngine
             }
         }
 
-        internal void RemoveComponent(Component c)
-        {
-            if (activeInHierarchy)
-            {
-                c.Deactivated();
-            }
-            c.Destroyed();
-            components.Remove(c);
-        }
-
-        internal void DestroyTree()
-        {
-            if (activeInHierarchy)
-            {
-                Deactivate(this);
-            }
-            DestroyQuiet();
-            if (transformValue.parent != null)
-            {
-                transformValue.parent.children.Remove(transformValue);
-                transformValue.parentValue = null;
-            }
-        }
-
-        private void DestroyQuiet()
-        {
-            foreach (Transform child in transformValue.children.ToArray())
-            {
-                child.gameObject.DestroyQuiet();
-            }
-            foreach (Component c in components.ToArray())
-            {
-                c.Destroyed();
-            }
-            destroyed = true;
-            all.Remove(this);
-        }
-
         #region Components
 
         public T AddComponent<T>() where T : Component
@@ -560,13 +408,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            List<T> found = new List<T>();
-            Collect(found, false, true);
-            return found.ToArray();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             T[] found = GetComponentsInChildren<T>(includeInactive);
@@ -576,7 +417,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> found = new List<T>();
-            Collect(found, true, includeInactive);
+            Collect(found, includeInactive);
             return found.ToArray();
         }
 
@@ -593,7 +434,7 @@ namespace UnityEngine
             return null;
         }
 
-        private void Collect<T>(List<T> found, bool children, bool includeInactive)
+        private void Collect<T>(List<T> found, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy)
             {
@@ -606,12 +447,9 @@ namespace UnityEngine
                     found.Add((T)(object)c);
                 }
             }
-            if (children)
+            foreach (Transform child in transformValue.children)
             {
-                foreach (Transform child in transformValue.children)
-                {
-                    child.gameObject.Collect(found, true, includeInactive);
-                }
+                child.gameObject.Collect(found, includeInactive);
             }
         }
 
@@ -650,30 +488,9 @@ namespace UnityEngine
             set { gameObjectValue.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObjectValue.tag; }
-            set { gameObjectValue.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return gameObjectValue.tag == tag;
-        }
-
         public T GetComponent<T>()
         {
             return gameObjectValue.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObjectValue.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return gameObjectValue.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -692,11 +509,6 @@ namespace UnityEngine
 
         internal virtual void Deactivated()
         {
-        }
-
-        internal virtual void Destroyed()
-        {
-            destroyed = true;
         }
 
         /// <summary>
@@ -781,16 +593,6 @@ namespace UnityEngine
             }
         }
 
-        internal override void Destroyed()
-        {
-            if (awoken && !destroyed)
-            {
-                Messages.Send(this, "OnDestroy");
-            }
-            base.Destroyed();
-            all.Remove(this);
-        }
-
         internal override void OnCloned()
         {
             awoken = false;
@@ -826,58 +628,14 @@ namespace UnityEngine
             set { localEulerAngles = parentValue == null ? value : value - parentValue.eulerAngles; }
         }
 
-        public Quaternion rotation
-        {
-            get { return Quaternion.Euler(eulerAngles); }
-            set { eulerAngles = value.eulerAngles; }
-        }
-
         public Vector3 lossyScale
         {
             get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
         public IEnumerator GetEnumerator()
         {
             return children.ToArray().GetEnumerator();
-        }
-
-        public Transform Find(string n)
-        {
-            Transform current = this;
-            foreach (string part in n.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform child in current.children)
-                {
-                    if (child.name == part)
-                    {
-                        next = child;
-                        break;
-                    }
-                }
-                if (next == null)
-                {
-                    return null;
-                }
-                current = next;
-            }
-            return current;
-        }
-
-        public void SetParent(Transform p)
-        {
-            SetParent(p, true);
         }
 
         public void SetParent(Transform p, bool worldPositionStays)
@@ -1062,36 +820,18 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class SpaceAttribute : Attribute
     {
-        public readonly float height;
-
-        public SpaceAttribute() : this(8f)
-        {
-        }
-
-        public SpaceAttribute(float height)
-        {
-            this.height = height;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class HideInInspector : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute
     {
     }
 }

@@ -7,29 +7,21 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionX = 2,
         FreezePositionY = 4,
         FreezePositionZ = 8,
         FreezeRotationX = 16,
         FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
+        FreezeRotationZ = 64
     }
 
     public enum ForceMode
     {
-        Force = 0,
-        Impulse = 1,
-        VelocityChange = 2,
-        Acceleration = 5
+        Force = 0
     }
 
     public enum QueryTriggerInteraction
     {
-        UseGlobal = 0,
         Ignore = 1,
         Collide = 2
     }
@@ -39,37 +31,21 @@ namespace UnityEngine
         internal Vector3 acceleration;
 
         public Vector3 velocity;
-        public bool useGravity = true;
-        public bool isKinematic;
         public float mass = 1f;
         public RigidbodyConstraints constraints;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        public void AddForce(Vector3 force, ForceMode mode)
         {
-            switch (mode)
-            {
-                case ForceMode.Force: acceleration += force / mass; break;
-                case ForceMode.Acceleration: acceleration += force; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                case ForceMode.VelocityChange: velocity += force; break;
-            }
-        }
-
-        public void MovePosition(Vector3 position)
-        {
-            transform.position = position;
+            acceleration += force / mass;
         }
 
         internal void Integrate(float dt)
         {
-            if (!isKinematic)
-            {
-                velocity += (useGravity ? Physics.gravity + acceleration : acceleration) * dt;
-                if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0f;
-                if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0f;
-                if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0f;
-                transform.position += velocity * dt;
-            }
+            velocity += (Physics.gravity + acceleration) * dt;
+            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0f;
+            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0f;
+            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0f;
+            transform.position += velocity * dt;
             acceleration = Vector3.zero;
         }
     }
@@ -130,35 +106,11 @@ namespace UnityEngine
         {
             get { return collider.gameObject; }
         }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider.attachedRigidbody; }
-        }
-
-        public Transform transform
-        {
-            get { return collider.transform; }
-        }
     }
 
     public struct LayerMask
     {
         private static readonly List<string> names = new List<string> { "Default" };
-
-        public int value;
-
-        public static implicit operator int(LayerMask mask)
-        {
-            return mask.value;
-        }
-
-        public static implicit operator LayerMask(int value)
-        {
-            LayerMask mask = new LayerMask();
-            mask.value = value;
-            return mask;
-        }
 
         /// <summary>
         /// Layers are made on first use: Default is 0, the others 8, 9, ...
@@ -172,12 +124,6 @@ namespace UnityEngine
                 index = names.Count - 1;
             }
             return index == 0 ? 0 : index + 7;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            int index = layer == 0 ? 0 : layer - 7;
-            return index >= 0 && index < names.Count ? names[index] : "";
         }
 
         public static int GetMask(params string[] layerNames)
@@ -205,8 +151,8 @@ namespace UnityEngine
         private static Dictionary<long, Contact> contacts = new Dictionary<long, Contact>();
 
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-        public const int AllLayers = -1;
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion), int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+
+        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
         {
             Bounds box = new Bounds(center, halfExtents * 2f);
             bool triggers = queryTriggerInteraction != QueryTriggerInteraction.Ignore;
@@ -221,7 +167,7 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion), int layermask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layermask, QueryTriggerInteraction queryTriggerInteraction)
         {
             return OverlapBox(center, halfExtents, orientation, layermask, queryTriggerInteraction).Length > 0;
         }
@@ -275,7 +221,7 @@ namespace UnityEngine
             for (int i = 0; i < n; i++)
             {
                 Rigidbody rb = attached[i];
-                if (rb == null || rb.isKinematic || colliders[i].isTrigger)
+                if (rb == null || colliders[i].isTrigger)
                 {
                     continue;
                 }
@@ -381,7 +327,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             contacts = new Dictionary<long, Contact>();
-            gravity = new Vector3(0f, -9.81f, 0f);
         }
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for Unity UI (UnityEngine.UI): images, texts and scroll views as plain data.
-using UnityEngine;
-
 namespace UnityEngine.UI
 {
     public class Graphic : Behaviour
@@ -33,7 +31,6 @@ namespace UnityEngine.UI
     {
         public enum MovementType
         {
-            Unrestricted,
             Elastic,
             Clamped
         }
