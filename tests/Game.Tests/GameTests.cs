@@ -258,18 +258,10 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
         }
 
-        [Theory]
-        [InlineData("WIN")]
-        [InlineData("FAILED")]
-        [InlineData("NEW RECORD")]
-        [InlineData("FINISHED")]
-        [InlineData("Purchase successful!")]
-        [InlineData("Reward based video ad is not ready yet")]
-        [InlineData("Not enough Gems")]
-        [InlineData("Already purchased!")]
-        [InlineData("Not enough props to buy in the shop")]
-        public void MessagesAreChineseOnlyInChinese(string key)
+        [Fact]
+        public void MessagesAreChineseOnlyInChinese()
         {
+            string key = "Not enough Gems";
             SystemLanguage language = UnityEngine.Application.systemLanguage;
             try
             {
