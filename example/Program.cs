@@ -240,7 +240,8 @@ public static class Program
         foreach (MethodInfo method in type != null ? type.GetMethods(BindingFlags.Static | BindingFlags.Public) : target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
         {
             ParameterInfo[] parameters = method.GetParameters();
-            if (method.Name != name || parameters.Length < count || parameters.Length > count && !parameters[count].IsOptional)
+            if (method.Name != name || parameters.Length < count || parameters.Length > count && !parameters[count].IsOptional
+                || Array.Exists(parameters, q => q.Position < count && !typeof(IConvertible).IsAssignableFrom(q.ParameterType)))
             {
                 continue;
             }

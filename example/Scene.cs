@@ -501,7 +501,7 @@ public static class Scene
         game.texts.flyTime = Label("Time", game.componentFly.transform, "");
         game.buttons.btnFly = Ui<Telretor.Entities.Button>("FlyButton", t);
         game.texts.track = Label("Track", game.progress.transform, "", false);
-        game.texts.track.format = "TRACK {0}";
+        game.texts.track.format = I18NManager.Instance.GetValue("TRACK {0}");
         game.endless.componentEndless = Ui<Node>("Endless", t, false);
         Transform endless = game.endless.componentEndless.transform;
         game.endless.distanceTitle = Caption(Label("DistanceTitle", endless, "", false), "DISTANCE");
@@ -515,7 +515,7 @@ public static class Scene
     {
         Screens.Finish finish = Ui<Screens.Finish>("Finish", canvas, false);
         Transform t = finish.transform;
-        finish.texts.title = Label("Title", t, "RESULT", false);
+        finish.texts.title = Caption(Label("Title", t, "RESULT", false), "RESULT");
         finish.texts.status = Label("Status", t, "");
         finish.buttons.start = Ui<Telretor.Entities.Button>("Start", t, false);
         finish.buttons.restart = Ui<Telretor.Entities.Button>("Restart", t, false);

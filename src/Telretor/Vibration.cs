@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Telretor
 {
 	/// <summary>
@@ -32,10 +34,14 @@ namespace Telretor
 		}
 
 		/// <summary>
-		/// Vibrates while vibration is enabled. No vibrator is driven here, so it has no effect.
+		/// Vibrates the device while vibration is enabled.
 		/// </summary>
 		public static void Vibrate(Style style)
 		{
+			if (state == State.ENABLE)
+			{
+				Handheld.Vibrate();
+			}
 		}
 	}
 }

@@ -96,6 +96,14 @@ namespace UnityEngine
         }
     }
 
+    public static class Handheld
+    {
+        public static void Vibrate()
+        {
+            Console.WriteLine("Vibrate");
+        }
+    }
+
     /// <summary>
     /// Kept in memory and written as JSON to <see cref="path"/> by Save.
     /// </summary>

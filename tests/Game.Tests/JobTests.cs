@@ -369,7 +369,7 @@ namespace Game.Tests
         {
             Played("counter.currency", 60);
             Start();
-            Crash();
+            Assert.Contains("Vibrate", Output(Crash));
             Assert.Equal(Controller.State.REVIVE, game.state);
             Assert.Equal("50", Shown(game.screens.revive.texts.reviveCost));
             int count = int.Parse(Shown(game.screens.revive.textCountDown));
@@ -432,6 +432,9 @@ namespace Game.Tests
             Assert.Equal(Controller.State.MENU, game.state);
             Assert.Equal("TRACK 2", Shown(game.screens.game.texts.track));
             Assert.False(game.screens.menu.other.states.create);
+            // The next race's bots wait at rest on the grid.
+            Run("wait 2");
+            Assert.DoesNotContain(game.elements.bot.GetElements(), bot => bot.states.create && bot.GetVelocityZ() != 0);
 
             // A lost race: the revive offer runs out.
             Start();
@@ -585,6 +588,8 @@ namespace Game.Tests
             Assert.Contains("Leaderboards:", links);
             Run("click popups.more.OnClose");
             Assert.False(more.states.create);
+            Start();
+            Assert.DoesNotContain("Vibrate", Output(Crash));
         }
 
         [Fact]
@@ -612,6 +617,7 @@ namespace Game.Tests
                 UnityEngine.Application.systemLanguage = SystemLanguage.ChineseSimplified;
                 Played("ads.removed", 1);
                 Assert.Contains(game.screens.menu.GetComponentsInChildren<LocalizationText>(true), label => label.key == "TAP TO PLAY" && label.GetComponent<UnityEngine.UI.Text>().text == "点击开始");
+                Assert.Equal("赛道 1", Shown(game.screens.game.texts.track));
 
                 Run("click screens.menu.OnShop", "click screens.store.OnTabItem", "click screens.store.OnBuyFly");
                 Telretor.Application.Screens.Msg box = game.screens.msgUi;
