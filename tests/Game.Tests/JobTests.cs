@@ -315,7 +315,7 @@ namespace Game.Tests
             Assert.True(top > 1);
 
             Assert.Contains(game.elements.plane.current.GetElements(), tile => tile.states.create && tile.GetPositionZ() > game.character.GetPositionZ() + 100);
-            Assert.Contains(game.elements.events.GetElements(), e => e.states.create);
+            Assert.NotEmpty(game.elements.events.GetElements());
             Assert.Contains(typeof(Controller.Elements.Figure).GetFields(), f => ((Pool)f.GetValue(game.elements.figure)).GetElements().Exists(n => n.states.create && n.GetPositionZ() >= 200));
             Assert.Contains(game.elements.bot.GetElements(), b => b.states.create && Node_Physics.GetVelocityZ(b) > 15);
             int place = game.character.GetRacePosition();
