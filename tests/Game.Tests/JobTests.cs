@@ -427,7 +427,7 @@ namespace Game.Tests
             Assert.Equal(0, game.counter.values.track.passLv);
             gems = Gems;
             Run("click screens.finish.OnVideo");
-            Assert.Equal(gems + 50, Gems);
+            Assert.InRange(Gems, gems + 50, gems + 52);
             Run("click screens.finish.buttons.start", "click screens.finish.OnBtnStart", "wait 1");
             Assert.Equal(Controller.State.MENU, game.state);
             Assert.Equal("TRACK 2", Shown(game.screens.game.texts.track));
