@@ -304,16 +304,6 @@ namespace Game.Tests
             Run("wait 2");
             Assert.True(Gems >= gems + 6 || game.character.IsInFly());
 
-            // A trampoline is a box tilted up: the ball running onto it leaves the ground.
-            Ahead(game.elements.trampoline, 6);
-            float top = 0;
-            for (int i = 0; i < 60; i++)
-            {
-                Run("wait 0.02");
-                top = System.Math.Max(top, game.character.GetPositionY());
-            }
-            Assert.True(top > 1);
-
             Assert.Contains(game.elements.plane.current.GetElements(), tile => tile.states.create && tile.GetPositionZ() > game.character.GetPositionZ() + 100);
             Assert.NotEmpty(game.elements.events.GetElements());
             Assert.Contains(typeof(Controller.Elements.Figure).GetFields(), f => ((Pool)f.GetValue(game.elements.figure)).GetElements().Exists(n => n.states.create && n.GetPositionZ() >= 200));
@@ -324,6 +314,20 @@ namespace Game.Tests
             Assert.Equal(game.character.GetPositionZ() / 2280, game.screens.game.progressForeground.GetProgress(), 2);
             Assert.NotEqual(hue, game.environment.GetColorH());
             Assert.NotEqual(curve, game.curvature.GetPositionX());
+
+            // A trampoline is a box tilted up: the ball running onto it leaves the ground.
+            foreach (FieldInfo field in typeof(Controller.Elements.Figure).GetFields())
+            {
+                ((Pool)field.GetValue(game.elements.figure)).Clear();
+            }
+            Ahead(game.elements.trampoline, 6);
+            float top = 0;
+            for (int i = 0; i < 60; i++)
+            {
+                Run("wait 0.02");
+                top = System.Math.Max(top, game.character.GetPositionY());
+            }
+            Assert.True(top > 1);
         }
 
         [Fact]
