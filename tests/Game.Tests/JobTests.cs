@@ -315,11 +315,9 @@ namespace Game.Tests
             Assert.NotEqual(hue, game.environment.GetColorH());
             Assert.NotEqual(curve, game.curvature.GetPositionX());
 
-            // A trampoline is a box tilted up: the ball running onto it leaves the ground.
-            foreach (FieldInfo field in typeof(Controller.Elements.Figure).GetFields())
-            {
-                ((Pool)field.GetValue(game.elements.figure)).Clear();
-            }
+            // A trampoline is a box tilted up: the ball running onto it leaves the ground (shielded
+            // from the blocks the track may have laid there).
+            game.character.ReviveWuDi();
             Ahead(game.elements.trampoline, 6);
             float top = 0;
             for (int i = 0; i < 60; i++)
