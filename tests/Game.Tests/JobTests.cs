@@ -420,7 +420,9 @@ namespace Game.Tests
             Assert.Equal(Controller.State.FINISH, game.state);
             Assert.InRange(game.character.GetRacePosition(), 1, 3);
             Assert.Equal("WIN", Shown(game.screens.finish.texts.status));
-            // The ball rolls on past the line and may pick up a few more coins.
+            // The ball rolls on past the line and may pick up a few more coins; with the bots off
+            // the track none shoves it back behind the camera, which would end it and offer a revive.
+            game.elements.bot.Clear();
             int gems = Gems;
             Run("wait 4");
             Assert.Equal(1f, game.screens.finish.imgLv3.fillAmount);
