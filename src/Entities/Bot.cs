@@ -272,8 +272,7 @@ namespace Telretor.Application.Entities {
             } else {
                 // When no lane is free, vision shrinks by 5 and so looks less far ahead on the
                 // next trigger.
-                this.vision.size = new Vector3(this.vision.size.x, this.vision.size.y, this.vision.size.z - 5.0f);
-                this.vision.center = new Vector3(0.0f, 0.0f, this.vision.size.z / 2.0f);
+                this.SetVisionSize(-5.0f);
             }
         }
 

@@ -46,6 +46,7 @@ namespace Telretor.Application.Entities {
                             this.controller.counter.Save();
 
                             Sound.Play(this, this.collision);
+                            this.Destroy();
                         }
                     })
                 );

@@ -77,8 +77,14 @@ namespace Telretor.Application.Screens
         {
             base.OnHide();
             StopFly();
-            // Hiding also drops the tutorial overlay, so it cannot outlive the race screen.
+            // Hiding also drops the tutorial overlay and its half speed, so they cannot outlive
+            // the race screen. LevelData.OnGame shows the tutorial again after a revive.
             tutorialFly.Destroy();
+            if (isInTutorial)
+            {
+                Time.timeScale = 1f;
+                isInTutorial = false;
+            }
         }
 
         public override bool CustomHide()

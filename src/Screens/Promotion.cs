@@ -59,12 +59,12 @@ namespace Telretor.Application.Screens
                     Storage.SetInt("promotion.time", Times.Now());
                     index = Storage.GetInt("promotion.index") + 1;
                 }
-                // After day 7 the cycle wraps: day 8 becomes 1, and 0 is stored so the next day
-                // reads as 1.
+                // After day 7 the cycle wraps: day 8 becomes 1, and 1 is stored so the next day
+                // reads as 2.
                 if (index >= 8)
                 {
                     index = 1;
-                    Storage.SetInt("promotion.index", 0);
+                    Storage.SetInt("promotion.index", index);
                     Storage.Save();
                 }
                 else
@@ -72,6 +72,10 @@ namespace Telretor.Application.Screens
                     Storage.SetInt("promotion.index", index);
                     Storage.Save();
                 }
+            }
+            else
+            {
+                index = Storage.GetInt("promotion.index");
             }
             element1.Create();
             element2.Create();

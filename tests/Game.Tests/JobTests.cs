@@ -29,12 +29,13 @@ namespace Game.Tests
         /// <summary>
         /// A launch on the prefs file, with the given key/value pairs stored first: the scene is
         /// built and runs 2 s. A launch is a new process, so the statics in which PurchaseManager
-        /// keeps billing and Services its sign-in attempt start blank.
+        /// keeps billing, Services its sign-in attempt and Storage its unsaved values start blank.
         /// </summary>
         private void Launch(params object[] stored)
         {
             Engine.Reset();
             PlayerPrefs.path = prefs;
+            ((System.Collections.IDictionary)typeof(Storage).GetField("changes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             for (int i = 0; i < stored.Length; i += 2)
             {
                 Storage.SetInt((string)stored[i], (int)stored[i + 1]);
@@ -164,7 +165,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(25, 2, 3, 3, 150)]
         [InlineData(49, 5, 1, 1, 0)]
-        [InlineData(25, 7, 1, 0, 50)]
+        [InlineData(25, 7, 1, 1, 50)]
         public void J02_DailyRewardOnALaunchADayLater(int hoursAgo, int index, int day, int stored, int gems)
         {
             Played("promotion.time", Times.Now() - Times.Hours(hoursAgo), "promotion.index", index);
@@ -190,6 +191,14 @@ namespace Game.Tests
             Assert.False(game.screens.promotion.states.create);
             Assert.Contains("OpenURL", closed);
             Assert.Equal(gems, Gems);
+
+            if (gems > 0)
+            {
+                // A launch later that day shows the claimed day again.
+                Played();
+                Run("click screens.promotion.Show");
+                Assert.Equal(day, game.screens.promotion.GetIndex());
+            }
         }
 
         [Fact]
@@ -341,6 +350,15 @@ namespace Game.Tests
             Start();
             Assert.True(game.screens.game.tutorialFly.states.create);
             Assert.Equal(0.5f, Time.timeScale);
+
+            // A crash before the tap: the revive runs at full speed and brings the tutorial back.
+            Crash();
+            Run("wait 2");
+            Assert.Equal(Controller.State.REVIVE, game.state);
+            Assert.Equal(1f, Time.timeScale);
+            Run("click screens.revive.OnAction", "wait 3");
+            Assert.Equal(0.5f, Time.timeScale);
+            Assert.True(game.screens.game.tutorialFly.states.create);
             int gems = Gems;
             Run("down 540 600", "wait 0.1", "up 540 1000");
             Assert.True(game.character.IsInFly());
@@ -348,6 +366,14 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
             Assert.False(game.screens.game.tutorialFly.states.create);
             Assert.Equal(1, Storage.GetInt("counter.tutorial"));
+
+            // A coin the flight pulls up to the risen ball counts once.
+            Run("wait 2");
+            game.elements.coin.elements.Clear();
+            int pulled = Gems;
+            Ahead(game.elements.coin.elements, 5);
+            Run("wait 1");
+            Assert.Equal(pulled + 1, Gems);
 
             Run("click screens.game.BtnUseFly");
             Assert.Equal("Not enough props to buy in the shop", Shown(game.screens.msgUi.txtMsg));
@@ -752,6 +778,7 @@ namespace Game.Tests
             string scores = Output("click Services.UpdateLeaderboard 0 500", "click Services.ShowLeaderboards");
             Assert.True(Services.State());
             Assert.Contains(GPGSIds.leaderboard_best_score + ": 500", scores);
+            Assert.Contains(GPGSIds.leaderboard_best_score + ": 700", Output("click Services.UpdateLeaderboard 0 700", "click Services.ShowLeaderboards"));
 
             Played();
             Assert.False(Services.State());

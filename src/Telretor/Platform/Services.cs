@@ -103,8 +103,8 @@ namespace Telretor.Platform{
 		}
 
 		/// <summary>
-		/// Automatic calls try to sign in only once per session and report false after that; manual
-		/// calls always try again.
+		/// Automatic calls try to sign in only once per session and after that report whether the
+		/// user is signed in; manual calls always try again.
 		/// </summary>
 		public static void Connect(bool automatic, System.Action<bool> action = null)
 		{
@@ -134,7 +134,7 @@ namespace Telretor.Platform{
 			{
 				if(action != null)
 				{
-					action(false);
+					action(State());
 				}
 			}
 		}
