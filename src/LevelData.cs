@@ -23,7 +23,7 @@ namespace Telretor.Application
         {
             inTutorial = Storage.GetInt("counter.tutorial") == 0;
             beginFly = inTutorial;
-            // A tutorial left open by a lost race would otherwise keep the menu at half speed.
+            // The menu starts at normal speed; Game.OnHide already ends a tutorial's half speed.
             Time.timeScale = 1f;
         }
 
