@@ -35,7 +35,7 @@ namespace Telretor.Application
         /// this state.
         /// </summary>
         [HideInInspector]
-        public State p;
+        public State previousState;
 
         [HideInInspector]
         public GameType gameType;
@@ -59,8 +59,8 @@ namespace Telretor.Application
                     Storage.SetInt("promotion.time", Times.Now() - Times.Hours(24) + Times.Minutes(1));
                     Storage.Save();
                 }
-                // MENU is entered first, so if PROMOTION opens next, p is MENU and going back from
-                // the promotion returns to the menu.
+                // MENU is entered first, so if PROMOTION opens next, previousState is MENU and going
+                // back from the promotion returns to the menu.
                 ChangeState(State.MENU);
                 if (screens.promotion.State())
                 {
@@ -157,22 +157,22 @@ namespace Telretor.Application
             elements.Clear();
         }
         /// <summary>
-        /// Passing NONE returns to p with parameter -1. Changing to the state that is already
-        /// current does nothing and leaves p unchanged. Two returns in a row switch back and forth:
-        /// MENU, then GAME, then back to MENU, then back to GAME.
+        /// Passing NONE returns to previousState with parameter -1. Changing to the state that is
+        /// already current does nothing and leaves previousState unchanged. Two returns in a row
+        /// switch back and forth: MENU, then GAME, then back to MENU, then back to GAME.
         /// </summary>
         public virtual void ChangeState(State state = State.NONE, int parameter = 0)
         {
             if (state == State.NONE)
             {
-                state = p;
+                state = previousState;
                 parameter = -1;
             }
             if (this.state != state)
             {
-                // p is updated before the handler runs, so the handler already sees the state
-                // being left in p.
-                p = this.state;
+                // previousState is updated before the handler runs, so the handler already sees the
+                // state being left in previousState.
+                previousState = this.state;
                 this.state = state;
                 switch (this.state)
                 {

@@ -147,9 +147,9 @@ namespace Telretor.Application.Screens
         {
             Hide(delegate()
             {
-                // Where to go after closing depends on controller.p. Game or revive goes on to the
-                // finish screen; otherwise an app-rate prompt is shown first.
-                switch (controller.p)
+                // Where to go after closing depends on controller.previousState. Game or revive goes
+                // on to the finish screen; otherwise an app-rate prompt is shown first.
+                switch (controller.previousState)
                 {
                     case Controller.State.NONE:
                         AdsManager.Instance.ShowAppRate();
