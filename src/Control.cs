@@ -122,13 +122,13 @@ namespace Telretor.Application
                                     if (controller.counter.CanUseFly() && !controller.character.IsInFly())
                                     {
                                         controller.counter.UseFly();
-                                        controller.character.StarFly();
+                                        controller.character.StartFly();
                                         controller.screens.game.StartFly();
                                     }
                                     else if(controller.levelData.beginFly)
                                     {
                                         controller.counter.UseFly();
-                                        controller.character.StarFly();
+                                        controller.character.StartFly();
                                         controller.screens.game.StartFly();
                                     }
                                 }     

@@ -418,7 +418,7 @@ namespace Telretor.Application.Entities
 			UpdateInfo();
 		}
 
-		public float getFlyTime()
+		public float GetFlyTime()
 		{
 			return flyTime;
 		}

@@ -14,7 +14,7 @@ namespace Telretor.Application.Entities {
 
         public ParticleSystem psGiftBomb = null;
 
-        protected float wudiTime;
+        protected float invulnerableTime;
 
         private MeshRenderer meshBall;
 
@@ -27,7 +27,6 @@ namespace Telretor.Application.Entities {
 
             this.psGiftBomb.Stop();
 
-            this.lastShape = null;
             this.lastShape = null;
 
             this.ballFly.Destroy();
@@ -195,7 +194,7 @@ namespace Telretor.Application.Entities {
         override protected void OnCollisionEnterWithShape(Collision collision, Shape shape) {
             // While flying or invulnerable, the hit shape's collider is disabled for 0.1 s so the
             // ball passes through.
-            if (this.flyTime > 0.0f || wudiTime > 0.0f) {
+            if (this.flyTime > 0.0f || invulnerableTime > 0.0f) {
                 shape.gameObject.GetComponent<BoxCollider>().enabled = false;
                 lastShape = shape;
 
@@ -260,7 +259,7 @@ namespace Telretor.Application.Entities {
             return this.flyTime > 0.0f;
         }
 
-        public void StarFly() {
+        public void StartFly() {
             // Flight lasts 10 s. UpdateFly shapes the height profile from this value.
             this.flyTime = 10.0f;
             this.flySpeed = maxFlySpeed;
@@ -288,19 +287,19 @@ namespace Telretor.Application.Entities {
                 this.flyTime -= Time.fixedDeltaTime;
                 this.flySpeed = Math.Max(0.0f, this.flySpeed - this.decreaseFly * Time.deltaTime);
 
-                float stop = 0.5f;
+                float height = 0.5f;
 
                 // Height rises from 0.5 to 3.5 in the first 2 s, stays at 3.5, and falls back over
                 // the last 2 s. For example, at flyTime 9 it is 2.0.
                 if (this.flyTime > 8.0f) {
-                    stop = Math.Max(0.5f, 0.5f + (10.0f - flyTime) * 1.5f);
+                    height = Math.Max(0.5f, 0.5f + (10.0f - flyTime) * 1.5f);
                 } else if (flyTime <= 2.0f) {
-                    stop = Math.Max(0.5f, 0.5f + flyTime * 1.5f);
+                    height = Math.Max(0.5f, 0.5f + flyTime * 1.5f);
                 } else {
-                    stop = 3.5f;
+                    height = 3.5f;
                 }
 
-                Node_Position.SetPositionY(this, stop);
+                Node_Position.SetPositionY(this, height);
 
                 Node_Position.SetPosition(this.ballFly, Node_Position.GetPositionX(this), Node_Position.GetPositionY(this), Node_Position.GetPositionZ(this));
                 if (this.flyTime <= 0.0f) {
@@ -308,14 +307,14 @@ namespace Telretor.Application.Entities {
                 }
             }
 
-            if(this.wudiTime > 0.0f) {
-                this.wudiTime -= Time.fixedDeltaTime;
+            if(this.invulnerableTime > 0.0f) {
+                this.invulnerableTime -= Time.fixedDeltaTime;
 
-                // Blinks five times per second. For example, at wudiTime 4.93 the fractional part
-                // is 0.3, so the ball is hidden.
-                float f2 = (this.wudiTime * 10) %1;
+                // Blinks five times per second. For example, at invulnerableTime 4.93 the fractional
+                // part is 0.3, so the ball is hidden.
+                float blink = (this.invulnerableTime * 10) %1;
 
-                if (f2 > 0.5f) {
+                if (blink > 0.5f) {
                     this.meshBall.enabled = true;
                 }
                 else {
@@ -323,22 +322,22 @@ namespace Telretor.Application.Entities {
                 }
 
                 // Always leaves the ball visible when invulnerability ends.
-                if(this.wudiTime <= 0.0f) {
+                if(this.invulnerableTime <= 0.0f) {
                     this.meshBall.enabled = true;
                 }
             }
         }
 
-        public void playBombPs() {
+        public void PlayBombPs() {
             // The bomb effect starts 5 ahead at height 3 and travels to 50 ahead over 0.5 s.
             Node_Position.SetPosition(psGiftBomb.GetComponent<Node>(), Node_Position.GetPositionX(this), 3.0f, Node_Position.GetPositionZ(this) + 5.0f);
             Tweener_Move.Move(psGiftBomb.GetComponent<Node>(), 0.5, Node_Position.GetPositionX(this), 3.0f, Node_Position.GetPositionZ(this) + 50.0f);
             this.psGiftBomb.Play();
         }
 
-        public void ReviveWuDi() {
+        public void ReviveInvulnerable() {
             // Five seconds of pass-through plus blinking after a revive.
-            wudiTime = 5f;
+            invulnerableTime = 5f;
         }
     }
 }

@@ -32,16 +32,16 @@ namespace Telretor.Application.Entities
         }
 
         /// <summary>
-        /// Player contact plays the sound and burst effect. Then Math.Probably(30) picks StarFly,
+        /// Player contact plays the sound and burst effect. Then Math.Probably(30) picks StartFly,
         /// otherwise AddCoinAni(5) runs.
         /// </summary>
         protected override void OnTriggerEnterWithCharacter(Collider collider, Ball ball)
         {
             base.OnTriggerEnterWithCharacter(collider, ball);
             Sound.Play(this, collision);
-            controller.character.playBombPs();
+            controller.character.PlayBombPs();
             if (Math.Probably(30))
-                controller.character.StarFly();
+                controller.character.StartFly();
             else
                 controller.AddCoinAni(5);
             // The sign is removed only when the player's collider is not a trigger. A trigger

@@ -189,7 +189,7 @@ namespace Telretor.Application.Screens
             base.Update();
             if (inFly)
             {
-                float flyTime = controller.character.getFlyTime();
+                float flyTime = controller.character.GetFlyTime();
                 texts.flyTime.SetText(flyTime.ToString("0.0"));
                 // The fill assumes a fly time of 10 s at most, e.g. 4.0 s left gives a fill of
                 // 0.4. Larger values clamp to full.
@@ -257,7 +257,7 @@ namespace Telretor.Application.Screens
                 if (!controller.character.IsInFly())
                 {
                     controller.counter.UseFly();
-                    controller.character.StarFly();
+                    controller.character.StartFly();
                     StartFly();
                 }
             }
@@ -277,7 +277,7 @@ namespace Telretor.Application.Screens
             }
             inFly = true;
             componentFly.Create();
-            float flyTime = controller.character.getFlyTime();
+            float flyTime = controller.character.GetFlyTime();
             texts.flyTime.SetText(flyTime.ToString("0.0"));
             flyProgress.fillAmount = flyTime / 10;
         }

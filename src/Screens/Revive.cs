@@ -138,7 +138,7 @@ namespace Telretor.Application.Screens
                                 Tweener_Misc.Finish(controller.cameras.main, delegate()
                             {
                                 Node_Position.SetPosition(controller.character.Create(), 0,0.5f,Node_Position.GetPositionZ(controller.cameras.main));
-                                controller.character.ReviveWuDi();
+                                controller.character.ReviveInvulnerable();
                             }));
                         });
                     });
@@ -180,7 +180,7 @@ namespace Telretor.Application.Screens
                             Tweener_Misc.Finish(controller.cameras.main, delegate()
                         {
                             Node_Position.SetPosition(controller.character.Create(), 0, 0.5f, Node_Position.GetPositionZ(controller.cameras.main));
-                            controller.character.ReviveWuDi();
+                            controller.character.ReviveInvulnerable();
                         }));
                     });
                 });

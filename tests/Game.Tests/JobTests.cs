@@ -326,7 +326,7 @@ namespace Game.Tests
 
             // A trampoline is a box tilted up: the ball running onto it leaves the ground (shielded
             // from the blocks the track may have laid there).
-            game.character.ReviveWuDi();
+            game.character.ReviveInvulnerable();
             Ahead(game.elements.trampoline, 6);
             float top = 0;
             for (int i = 0; i < 60; i++)
