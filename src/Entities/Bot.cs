@@ -25,16 +25,16 @@ namespace Telretor.Application.Entities {
         /// enough.
         /// </summary>
         protected bool wait;
-        protected float X1;
-        protected float X2;
+        protected float startX;
+        protected float targetX;
         protected float deltaZ;
         protected float deltaX;
         protected float deltaZtime = 1.0f;
         protected float lastPX = 1.0f;
         protected float lastPZ = 1.0f;
 
-        protected List<float> LE;
-        protected Vector3 EYE;
+        protected List<float> lastLanes;
+        protected Vector3 lastVision;
 
         protected override void OnCreate() {
             base.OnCreate();
@@ -54,7 +54,7 @@ namespace Telretor.Application.Entities {
                     // Bots created mid-game start between 20 and the character's speed minus 10,
                     // so they begin slower than the player. If the character's speed is below 30,
                     // the range is inverted.
-                    this.speed = Math.Random(20.0D, (double)this.controller.character.GetSpeed() - 10.0D);
+                    this.speed = Math.Random(20.0D, this.controller.character.GetSpeed() - 10.0D);
                     this.wait = true;
                     break;
             }
@@ -123,7 +123,7 @@ namespace Telretor.Application.Entities {
         /// </summary>
         protected virtual void UpdateLogic(float x, float y, float z, Node node) {
             List<float> listPositions = new List<float>();
-            float iterator = 0.1f;
+            float step = 0.1f;
             bool isMoveRight = false;
             bool isMoveLeft = false;
 
@@ -133,14 +133,14 @@ namespace Telretor.Application.Entities {
             // speed 30 gives 0.5 s.
             deltaZtime = deltaZ * (1.0f / (float)this.GetSpeed());
 
-            X1 = Node_Position.GetPositionX(this);
+            startX = Node_Position.GetPositionX(this);
 
             lastPX = x;
             lastPZ = z;
 
             // Scans leftward from 1.55 past the obstacle to the track edge at -4.5, in 0.1 steps.
             // It stops at the first blocking shape that lies nearer than the obstacle.
-            for (float x2 = x - 1.55f; x2 >= -4.5f; x2 -= iterator) {
+            for (float x2 = x - 1.55f; x2 >= -4.5f; x2 -= step) {
                 Collider[] colliders = Physics.OverlapBox(new Vector3(x2, Node_Position.GetPositionY(this) - 0.5f, Node_Position.GetPositionZ(this) + this.vision.size.z / 2.0f - 0.5f), new Vector3(0.5f, 1.0f, this.vision.size.z / 2.0f + 0.5f), Quaternion.identity, LayerMask.GetMask("SHAPE"), QueryTriggerInteraction.Ignore);
 
                 if (colliders.Length <= 0) {
@@ -148,22 +148,22 @@ namespace Telretor.Application.Entities {
 
                     isMoveLeft = true;
                 } else {
-                    bool findError = false;
+                    bool blocked = false;
 
                     foreach (Collider collider in colliders) {
                         if (collider.transform.position.z < z) {
-                            findError = true;
+                            blocked = true;
                         }
                     }
 
-                    if (findError) {
+                    if (blocked) {
                         break;
                     }
                 }
             }
 
             // Scans rightward in the same way up to +4.5.
-            for (float x2 = x + 1.55f; x2 <= 4.5f; x2 += iterator) {
+            for (float x2 = x + 1.55f; x2 <= 4.5f; x2 += step) {
                 Collider[] colliders = Physics.OverlapBox(new Vector3(x2, Node_Position.GetPositionY(this) - 0.5f, Node_Position.GetPositionZ(this) + this.vision.size.z / 2.0f - 0.5f), new Vector3(0.5f, 1.0f, this.vision.size.z / 2.0f + 0.5f), Quaternion.identity, LayerMask.GetMask("SHAPE"), QueryTriggerInteraction.Ignore);
 
                 if (colliders.Length <= 0) {
@@ -171,23 +171,23 @@ namespace Telretor.Application.Entities {
 
                     isMoveRight = true;
                 } else {
-                    bool findError = false;
+                    bool blocked = false;
 
                     foreach (Collider collider in colliders) {
                         if (collider.transform.position.z < z) {
-                            findError = true;
+                            blocked = true;
                         }
                     }
 
-                    if (findError) {
+                    if (blocked) {
                         break;
                     }
                 }
             }
 
             if (listPositions.Count > 0) {
-                LE = listPositions;
-                EYE = this.vision.size;
+                lastLanes = listPositions;
+                lastVision = this.vision.size;
 
                 Figure figureNode = node.transform.parent.GetComponent<Figure>();
                 bool isFigureNodeAnimate = false;
@@ -201,45 +201,45 @@ namespace Telretor.Application.Entities {
                 // With no animated shape, this dodges right when the shape is left of the bot.
                 // Otherwise it follows the shape's animation direction.
                 if (this.deltaX < 0.0f && isMoveRight && !isFigureNodeAnimate || (isFigureNodeAnimate && !isFigureNodeAnimateRotate && isMoveRight)) {
-                    List<float> listLeft = new List<float>();
-                    float s = 10.0f;
+                    List<float> listRight = new List<float>();
+                    float nearest = 10.0f;
 
                     foreach (float x2 in listPositions) {
-                        if (x2 > x && x2 < s) {
-                            s = x2;
+                        if (x2 > x && x2 < nearest) {
+                            nearest = x2;
                         }
                     }
 
                     foreach (float x2 in listPositions) {
                         // Keeps lanes within 2 units of the nearest free lane, or within 10 when
                         // the shape animates, then picks one at random.
-                        if (x2 >= s && x2 <= s + (isFigureNodeAnimate ? 10.0D : 2.0D)) {
-                            listLeft.Add(x2);
-                        }
-                    }
-
-                    // listLeft always contains at least s, provided s was lowered from 10 by a
-                    // position greater than x.
-                    this.X2 = listLeft[Math.Random(0, listLeft.Count - 1)];
-                } else if (this.deltaX > 0.0f && isMoveLeft && !isFigureNodeAnimate || (isFigureNodeAnimate && isFigureNodeAnimateRotate && isMoveLeft)) {
-                    List<float> listRight = new List<float>();
-                    float s = -10.0f;
-
-                    foreach (float x2 in listPositions) {
-                        if (x2 < x && x2 > s) {
-                            s = x2;
-                        }
-                    }
-
-                    foreach (float x2 in listPositions) {
-                        if (x2 <= s && x2 >= s - (isFigureNodeAnimate ? 10.0D : 2.0D)) {
+                        if (x2 >= nearest && x2 <= nearest + (isFigureNodeAnimate ? 10.0D : 2.0D)) {
                             listRight.Add(x2);
                         }
                     }
 
-                    this.X2 = listRight[Math.Random(0, listRight.Count - 1)];
+                    // listRight always contains at least nearest, provided nearest was lowered from 10
+                    // by a position greater than x.
+                    this.targetX = listRight[Math.Random(0, listRight.Count - 1)];
+                } else if (this.deltaX > 0.0f && isMoveLeft && !isFigureNodeAnimate || (isFigureNodeAnimate && isFigureNodeAnimateRotate && isMoveLeft)) {
+                    List<float> listLeft = new List<float>();
+                    float nearest = -10.0f;
+
+                    foreach (float x2 in listPositions) {
+                        if (x2 < x && x2 > nearest) {
+                            nearest = x2;
+                        }
+                    }
+
+                    foreach (float x2 in listPositions) {
+                        if (x2 <= nearest && x2 >= nearest - (isFigureNodeAnimate ? 10.0D : 2.0D)) {
+                            listLeft.Add(x2);
+                        }
+                    }
+
+                    this.targetX = listLeft[Math.Random(0, listLeft.Count - 1)];
                 } else {
-                    this.X2 = listPositions[Math.Random(0, listPositions.Count - 1)];
+                    this.targetX = listPositions[Math.Random(0, listPositions.Count - 1)];
                 }
 
                 // A running "move" is never restarted. Any idle wander ("move.custom") is
@@ -248,17 +248,17 @@ namespace Telretor.Application.Entities {
                     StopTween("move.custom");
 
                     this.Sequence(
-                        Tweener_Move.MoveBy(this, deltaZtime / (isFigureNodeAnimate ? 2 : 1), X2 - X1, 0.0D, 0.0D),
+                        Tweener_Move.MoveBy(this, deltaZtime / (isFigureNodeAnimate ? 2 : 1), targetX - startX, 0.0D, 0.0D),
                         Tweener_Misc.Finish(this, delegate {
                             OnVisionEnable();
 
                             // After dodging, the bot drifts to a random X, chosen so its final
                             // position stays within -4.5..4.5.
-                            float X3 = Math.Random(-4.5f - Mathf.Min(0.0f, this.transform.position.x), 4.5f - Mathf.Max(0.0f, this.transform.position.x));
+                            float driftX = Math.Random(-4.5f - Mathf.Min(0.0f, this.transform.position.x), 4.5f - Mathf.Max(0.0f, this.transform.position.x));
 
                             this.Sequence(
                                 Tweener_Delay.Delay(this, 0.2f),
-                                Tweener_Move.MoveBy(this, Mathf.Abs(X3), X3, 0.0D, 0.0D),
+                                Tweener_Move.MoveBy(this, Mathf.Abs(driftX), driftX, 0.0D, 0.0D),
                                 Tweener_Misc.Name(this, "move.custom")
                             );
                         }),
@@ -328,13 +328,9 @@ namespace Telretor.Application.Entities {
                         }
 
                         if (this.vision.enabled) {
-                            float vision_speed_1 = 30.0f;
-                            float vision_speed_2 = 50.0f;
-                            float vision_speed_3 = (float)this.speed * Time.deltaTime;
-
                             // This equals 0.6 × speed × deltaTime per frame. For example, at speed
                             // 50 and 0.02 s the vision grows by 0.6.
-                            this.SetVisionSize(vision_speed_1 / (vision_speed_2 / vision_speed_3));
+                            this.SetVisionSize(30.0f / (50.0f / ((float)this.speed * Time.deltaTime)));
                         }
                     }
                     break;
