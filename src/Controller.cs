@@ -120,7 +120,7 @@ namespace Telretor.Application
             // The orthographic view is centred on the origin, not on the camera's position.
             // Example: size 5 on a 1920x1080 screen gives height 10 and width about 17.78, so
             // GetBoundsMax returns about (8.89, 5).
-            float aspect = (float)UnityEngine.Screen.width / (float)UnityEngine.Screen.height;
+            float aspect = (float)UnityEngine.Screen.width / UnityEngine.Screen.height;
             float height = cameras.main.GetComponent<Camera>().orthographicSize * 2f;
             Bounds bounds = new Bounds(new Vector3(0f, 0f, 0f), new Vector3(height * aspect, height, 0f));
             return bounds;

@@ -21,7 +21,7 @@ namespace Telretor.Application.Entities {
             this.isDied = false;
             
             this.Sequence(
-                Tweener_Rotate.RotateBy(this, (double)Math.Random(0.1f, 0.2f), 0, 180, 0),
+                Tweener_Rotate.RotateBy(this, Math.Random(0.1f, 0.2f), 0, 180, 0),
                 Tweener_Misc.Loops(this, LoopType.Incremental)
             );
         }

@@ -19,7 +19,7 @@ namespace Telretor.Application.Generators
                 {
                     var decoration = controller.elements.curDecoration.Create();
                     Node_Scale.SetScale(decoration, 1, Math.Random(0.1f, 2f), 1);
-                    Node_Position.SetPosition(decoration, Math.Random(10d, 15d) * (i == 0 ? 1 : -1), -4, (double)(position));
+                    Node_Position.SetPosition(decoration, Math.Random(10d, 15d) * (i == 0 ? 1 : -1), -4, position);
                 }
                 position += Math.Random(20d, 40d);
             }

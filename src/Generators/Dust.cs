@@ -34,7 +34,7 @@ namespace Telretor.Application.Generators
                 for (int i = Math.Random(countMin, countMax) * (controller.character.GetBoost() > 0 ? 2 : 1); i > 0; i--)
                 {
                     var dust = controller.elements.dust.Create();
-                    Node_Position.SetPosition(dust, Math.Random(positionMinX, positionMaxX) * (Math.Probably(50) ? 1 : -1), Math.Random(positionMinY, positionMaxY), (double)(position));
+                    Node_Position.SetPosition(dust, Math.Random(positionMinX, positionMaxX) * (Math.Probably(50) ? 1 : -1), Math.Random(positionMinY, positionMaxY), position);
                     // Clears the trail after repositioning, so it does not draw a line from its
                     // previous position.
                     Node_Trail.ClearTrail(dust);

@@ -28,14 +28,14 @@ namespace Telretor.Application.Generators
                     var planeFinish = (Telretor.Application.Entities.Element)controller.elements.plane.finish.Create();
                     // Rotation is reset so a created tile never keeps an earlier rotation.
                     Node_Rotation.SetRotation(planeFinish, 0, 0, 0);
-                    Node_Position.SetPosition(planeFinish, 0, 0, (double)position);
+                    Node_Position.SetPosition(planeFinish, 0, 0, position);
                     finish = true;
                 }
                 else
                 {
                     var planeCurrent = (Telretor.Application.Entities.Element)controller.elements.plane.current.Create();
                     Node_Rotation.SetRotation(planeCurrent, 0, 0, 0);
-                    Node_Position.SetPosition(planeCurrent, 0, 0, (double)position);
+                    Node_Position.SetPosition(planeCurrent, 0, 0, position);
                     // Every other tile is 0.05 darker in value, which gives stripes.
                     if (direction)
                         planeCurrent.SetVertexColor(Color.HSVToRGB(controller.environment.GetColorH(), controller.environment.GetColorS(), controller.environment.GetColorV() - 0.05f));

@@ -199,7 +199,7 @@ namespace Telretor.Application.Screens
             {
                 // Progress is the character's z divided by the track length, e.g. z 250 on a 1000
                 // track gives 0.25.
-                Node_Progress.SetProgress(progressForeground, (double)(Node_Position.GetPositionZ(controller.character) / controller.race.GetTrackDistance()));
+                Node_Progress.SetProgress(progressForeground, Node_Position.GetPositionZ(controller.character) / controller.race.GetTrackDistance());
                 // Maps progress 0..1 to an x from -half to +half of the bar, inset by 22 units.
                 // With width 422 and progress 0.25, x is (400)*(−0.25) = −100.
                 Node_Position.SetPositionX(progressElement, (Node_Size.GetWidth(progressForeground) - 22) * (Node_Progress.GetProgress(progressForeground) - 0.5));

@@ -69,7 +69,7 @@ namespace Telretor.Application.UI.Store
 		protected virtual void OnLocked()
 		{
 			actions.price.element.Create();
-			actions.price.text.SetData((int) reference.price);
+			actions.price.text.SetData(reference.price);
 
 			hide.Create();
 
