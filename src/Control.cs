@@ -200,13 +200,13 @@ namespace Telretor.Application
             {
                 return;
             }
-            float num = controller.character.transform.position.x;
+            float x = controller.character.transform.position.x;
             if (state)
             {
                 if (direction)
                 {
                     destination += step;
-                    num += step;
+                    x += step;
                     // Stepping stops once destination crosses zero, so the character does not pass
                     // the target.
                     if (destination >= 0f)
@@ -218,7 +218,7 @@ namespace Telretor.Application
                 else
                 {
                     destination -= step;
-                    num -= step;
+                    x -= step;
                     if (destination <= 0f)
                     {
                         state = false;
@@ -230,12 +230,12 @@ namespace Telretor.Application
             // cameraPositionFactorX, rises by half the character's height above 0.5 (y 2.5 adds
             // 1), and rolls in proportion to x. Both camera values are clamped to the configured
             // ranges.
-            controller.character.SetPosition(Math.Range(num, -4.5, 4.5), controller.character.GetPositionY(), controller.character.GetPositionZ());
+            controller.character.SetPosition(Math.Range(x, -4.5, 4.5), controller.character.GetPositionY(), controller.character.GetPositionZ());
             controller.cameras.main.SetPosition(
-                Math.Range(Math.Range(num, -4.5, 4.5) * cameraPositionFactorX, cameraPositionRangeMinX, cameraPositionRangeMaxX),
+                Math.Range(Math.Range(x, -4.5, 4.5) * cameraPositionFactorX, cameraPositionRangeMinX, cameraPositionRangeMaxX),
                 Math.Range(cameraPositionFactorY + (controller.character.GetPositionY() - 0.5) / 2.0, cameraPositionRangeMinY, cameraPositionRangeMaxY),
                 controller.cameras.main.GetPositionZ());
-            controller.cameras.main.SetRotation(controller.cameras.main.GetRotationX(), controller.cameras.main.GetRotationY(), Math.Range(num, -4.5, 4.5) * cameraRotationFactor);
+            controller.cameras.main.SetRotation(controller.cameras.main.GetRotationX(), controller.cameras.main.GetRotationY(), Math.Range(x, -4.5, 4.5) * cameraRotationFactor);
         }
     }
 }

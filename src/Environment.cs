@@ -41,7 +41,6 @@ namespace Telretor.Application
             Node_Rotation.SetRotation(controller.cameras.main, -2f, 0, 0);
 
             Node_Position.SetPosition(controller.cameras.main.transform.parent.GetComponent<Node>(), 0, 0, 0);
-            Node_Position.SetPosition(controller.cameras.main.transform.parent.GetComponent<Node>(), 0, 0, 0);
 
             // The scenery parent's z is rewound to 0, matching the camera reset, while its x and y
             // are kept.
@@ -190,8 +189,7 @@ namespace Telretor.Application
         /// </summary>
         public virtual Color GetColor()
         {
-            float H = Node_Position.GetPositionZ(this), S = saturation, V = value;
-            return Color.HSVToRGB(H, S, V);
+            return Color.HSVToRGB(Node_Position.GetPositionZ(this), saturation, value);
         }
 
         public virtual float GetColorH()
@@ -217,15 +215,15 @@ namespace Telretor.Application
         public virtual string PositionIndex(int value)
         {
             string result = string.Empty;
-            int last = value % 10;
-            int last_2 = (int)Math.Floor(value / (double)10) % 10;
-            if (last_2 == 1)
+            int ones = value % 10;
+            int tens = (int)Math.Floor(value / (double)10) % 10;
+            if (tens == 1)
             {
                 result = "th";
             }
             else
             {
-                switch (last)
+                switch (ones)
                 {
                     case 1:
                         result = "st";

@@ -158,10 +158,10 @@ namespace Telretor.Application
                 elements.Sort((Ball a, Ball b)
                     => a.transform.position.z.CompareTo(b.transform.position.z));
 
-                int r = count - destroy;
+                int place = count - destroy;
                 foreach (Ball c in elements)
                 {
-                    c.UpdateInfo(r--+1);
+                    c.UpdateInfo(place--+1);
                 }
 
             }

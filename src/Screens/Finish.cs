@@ -199,9 +199,9 @@ namespace Telretor.Application.Screens
                     float startProgress = controller.counter.values.lastRewardDistance * 1.0f / controller.counter.values.targetDistance;
                     float endProgress = controller.counter.values.rewardDistance * 1.0f / controller.counter.values.targetDistance;
                     endlessRewadProgress.fillAmount = startProgress;
-                    float timeInv = Math.Max((endProgress - startProgress) / 20f, 1.0f);
+                    float duration = Math.Max((endProgress - startProgress) / 20f, 1.0f);
                     
-                    Sequence(Tweener_Delay.Delay(this, 0.2), ShortcutExtensions46.DOFillAmount(endlessRewadProgress, endProgress, timeInv), Tweener_Misc.Finish(this,
+                    Sequence(Tweener_Delay.Delay(this, 0.2), ShortcutExtensions46.DOFillAmount(endlessRewadProgress, endProgress, duration), Tweener_Misc.Finish(this,
                         delegate ()
                         {
                             if (controller.counter.HasDistanceReward())
