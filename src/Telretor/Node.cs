@@ -42,12 +42,12 @@ namespace Telretor
 		}
 
 		/// <summary>
-		/// Activates the node and runs OnCreate. On a created node it does nothing, unless flag is
+		/// Activates the node and runs OnCreate. On a created node it does nothing, unless again is
 		/// set: then the node is activated again and OnCreate runs again.
 		/// </summary>
-		public Node Create(bool flag = false)
+		public Node Create(bool again = false)
 		{
-			if(states.create && !flag)
+			if(states.create && !again)
 			{
 				return this;
 			}

@@ -13,8 +13,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The jobs of JOBS.md, played through the host as a player does: the scene is built, the
-    /// commands are typed, and the game's state is read back.
+    /// What a player does, played through the host: the scene is built, the commands are typed,
+    /// and the game's state is read back.
     /// </summary>
     public class JobTests : IDisposable
     {
@@ -142,7 +142,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J01_LaunchShowsTheMenuFromTheSavedState()
+        public void LaunchShowsTheMenuFromTheSavedState()
         {
             Launch("store.element.1000.state", (int)Reference.State.NORMAL, "store.element.1002.state", (int)Reference.State.SELECTED,
                 "counter.track.current", 4, "sound.state", (int)Sound.State.DISABLED);
@@ -166,7 +166,7 @@ namespace Game.Tests
         [InlineData(25, 2, 3, 3, 150)]
         [InlineData(49, 5, 1, 1, 0)]
         [InlineData(25, 7, 1, 1, 50)]
-        public void J02_DailyRewardOnALaunchADayLater(int hoursAgo, int index, int day, int stored, int gems)
+        public void DailyRewardOnALaunchADayLater(int hoursAgo, int index, int day, int stored, int gems)
         {
             Played("promotion.time", Times.Now() - Times.Hours(hoursAgo), "promotion.index", index);
             Assert.Equal(Controller.State.PROMOTION, game.state);
@@ -202,7 +202,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J03_ModeSwitchResetsTheRaceForTheMode()
+        public void ModeSwitchResetsTheRaceForTheMode()
         {
             Played();
             Run("click screens.menu.OnEndless");
@@ -223,7 +223,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J04_SoundToggleTakesMusicAlong()
+        public void SoundToggleTakesMusicAlong()
         {
             Played();
             Run("click popups.more.Show", "click popups.more.OnMusic", "click popups.more.OnClose");
@@ -241,7 +241,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J05_ATapStartsTheRaceAboveTheLowest200Pixels()
+        public void ATapStartsTheRaceAboveTheLowest200Pixels()
         {
             Played();
             Run("down 540 150", "up 540 150", "wait 1");
@@ -254,7 +254,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J06_DragSteersAndTheCameraFollowsWithinBounds()
+        public void DragSteersAndTheCameraFollowsWithinBounds()
         {
             Played();
             Start();
@@ -276,7 +276,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J07_TheRaceLaysTheTrackAndItsPieces()
+        public void TheRaceLaysTheTrackAndItsPieces()
         {
             Played();
             float hue = game.environment.GetColorH(), curve = game.curvature.GetPositionX();
@@ -338,7 +338,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J08_FlightsSpendAChargeAndTheFirstIsTheTutorial()
+        public void FlightsSpendAChargeAndTheFirstIsTheTutorial()
         {
             Launch();
             Run("click screens.game.BtnUseFly");
@@ -393,7 +393,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J09_ACrashOffersARevive()
+        public void ACrashOffersARevive()
         {
             Played("counter.currency", 60);
             Start();
@@ -432,7 +432,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J10_TheTopThreeWinTheTrackTheOthersRestart()
+        public void TheTopThreeWinTheTrackTheOthersRestart()
         {
             Played("counter.track.awardLv", 3, "counter.track.passLv", 2, "counter.track.passLvCoin", 60, "counter.fly", 10);
             Start();
@@ -480,7 +480,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J11_EndlessRunsCountTheDistance()
+        public void EndlessRunsCountTheDistance()
         {
             Played("counter.maxDistance", 10, "counter.rewardDistance", 990);
             Run("click screens.menu.OnEndless");
@@ -513,7 +513,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J12_TheStoreOpensFromMenuAndFinishAndGoesBack()
+        public void TheStoreOpensFromMenuAndFinishAndGoesBack()
         {
             Played();
             Run("click screens.menu.OnShop");
@@ -548,7 +548,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J13_ItemsCost100GemsOrAVideo()
+        public void ItemsCost100GemsOrAVideo()
         {
             Played("counter.currency", 250);
             Run("click screens.menu.OnShop", "click screens.store.OnTabItem");
@@ -568,7 +568,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J14_SkinsAreSelectedOrBoughtAndWorn()
+        public void SkinsAreSelectedOrBoughtAndWorn()
         {
             Played("counter.currency", 300);
             Run("click screens.menu.OnShop", "click screens.store.OnTabBall", "wait 1");
@@ -596,7 +596,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J15_SettingsToggleWithTheirIconsAndLink()
+        public void SettingsToggleWithTheirIconsAndLink()
         {
             Played();
             Run("click popups.more.Show");
@@ -623,7 +623,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J16_LinksFromTheMenuAndTheFinish()
+        public void LinksFromTheMenuAndTheFinish()
         {
             Played();
             string menu = Output("click screens.menu.OnRate", "click screens.menu.OnMore", "click screens.menu.OnFacebook", "click screens.menu.OnTop");
@@ -639,7 +639,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17_TextsAreInThePlayersLanguage()
+        public void TextsAreInThePlayersLanguage()
         {
             SystemLanguage language = UnityEngine.Application.systemLanguage;
             try
@@ -669,7 +669,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J18_CurrencyPopupCreditsItsAmountAndCloses()
+        public void CurrencyPopupCreditsItsAmountAndCloses()
         {
             Played();
             Run("click popups.promotion.Show 300", "wait 0.3");
@@ -684,7 +684,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J19_PurchasesReachBillingAndEndUnpaid()
+        public void PurchasesReachBillingAndEndUnpaid()
         {
             Assert.Contains("OnInitialized: PASS", Output(() => Played()));
             string billing = Output("click screens.menu.OnShop", "click screens.store.OnCoin1", "click screens.store.OnCoin2", "click screens.store.OnCoin3",
@@ -714,7 +714,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J20_ProgressIsKeptBetweenLaunches()
+        public void ProgressIsKeptBetweenLaunches()
         {
             Played("promotion.time", Times.Now() - Times.Hours(25));
             Run("click screens.promotion.element1", "wait 3", "click popups.promotion.Show 300", "wait 1");
@@ -736,14 +736,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J21_CrossPromotionOpensTheOtherApp()
+        public void CrossPromotionOpensTheOtherApp()
         {
             Played();
             Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.example.othergame", Output("click app"));
         }
 
         [Fact]
-        public void J22_CoinAchievementsCountNormalGamesAndPay()
+        public void CoinAchievementsCountNormalGamesAndPay()
         {
             Played();
             Achievement achievement = GameObject.Find("Achievement").GetComponent<Achievement>();
@@ -771,7 +771,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J23_SignInReportAndShowScoresAndProgress()
+        public void SignInReportAndShowScoresAndProgress()
         {
             // An automatic call signs in once a session.
             Played();
