@@ -248,18 +248,18 @@ public static class Program
             object[] args = new object[parameters.Length];
             for (int i = 0; i < parameters.Length; i++)
             {
-                Type p = parameters[i].ParameterType;
+                Type parameterType = parameters[i].ParameterType;
                 if (i >= count)
                 {
                     args[i] = parameters[i].DefaultValue;
                 }
-                else if (p.IsEnum)
+                else if (parameterType.IsEnum)
                 {
-                    args[i] = Enum.ToObject(p, (int)numbers[i]);
+                    args[i] = Enum.ToObject(parameterType, (int)numbers[i]);
                 }
                 else
                 {
-                    args[i] = Convert.ChangeType(numbers[i], p, CultureInfo.InvariantCulture);
+                    args[i] = Convert.ChangeType(numbers[i], parameterType, CultureInfo.InvariantCulture);
                 }
             }
             object result = Invoke(type != null ? null : target, method, args);
@@ -300,11 +300,11 @@ public static class Program
             values.currency, values.track.current + 1, values.track.passLv, values.track.awardLv,
             Label(controller.counter.texts.fly), Label(controller.counter.texts.shield), values.distance, values.maxDistance));
         Telretor.Application.Entities.Character character = controller.character;
-        Vector3 p = character.transform.position;
+        Vector3 position = character.transform.position;
         int place = character.GetRacePosition();
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
             "character: {0} at ({1:0.00}, {2:0.00}, {3:0.00}), speed {4:0.0}, place {5}, skin {6}",
-            character.states.create ? "alive" : "gone", p.x, p.y, p.z, character.GetSpeed(), place > 0 ? place + controller.environment.PositionIndex(place) : "none",
+            character.states.create ? "alive" : "gone", position.x, position.y, position.z, character.GetSpeed(), place > 0 ? place + controller.environment.PositionIndex(place) : "none",
             character.GetComponent<Renderer>().sharedMaterial.mainTexture != null ? character.GetComponent<Renderer>().sharedMaterial.mainTexture.name : "none"));
     }
 

@@ -619,7 +619,7 @@ public static class Scene
         promotion.background = Ui<Node>("Background", t, false);
         Caption(Label("Title", promotion.background.transform, ""), "DAILY REWARD");
         int[] rewards = { 50, 100, 150, 200, 300, 500, 1000 };
-        for (int i = 1; i <= 7; i++)
+        for (int i = 1; i <= rewards.Length; i++)
         {
             DisplayPromotionElement slot = Ui<DisplayPromotionElement>("Day" + i, t, false);
             slot.index = i;
@@ -783,7 +783,7 @@ public static class Scene
         mesh.name = go.name;
         mesh.vertices = new Vector3[8];
         mesh.colors = new Color[8];
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < mesh.vertices.Length; i++)
         {
             mesh.vertices[i] = new Vector3(center.x + ((i & 1) - 0.5f) * size.x, center.y + (((i >> 1) & 1) - 0.5f) * size.y, center.z + (((i >> 2) & 1) - 0.5f) * size.z);
             mesh.colors[i] = Color.white;
@@ -828,12 +828,12 @@ public static class Scene
                     continue;
                 }
                 object value = field.GetValue(target);
-                Type t = field.FieldType;
-                if (!t.IsEnum && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly == typeof(Controller).Assembly)
+                Type fieldType = field.FieldType;
+                if (!fieldType.IsEnum && fieldType.IsDefined(typeof(SerializableAttribute), false) && fieldType.Assembly == typeof(Controller).Assembly)
                 {
                     if (value == null)
                     {
-                        value = Activator.CreateInstance(t);
+                        value = Activator.CreateInstance(fieldType);
                     }
                     Fill(value, owner);
                 }
@@ -841,56 +841,56 @@ public static class Scene
                 {
                     continue;
                 }
-                else if (t == typeof(Controller))
+                else if (fieldType == typeof(Controller))
                 {
                     value = controller;
                 }
-                else if (t == typeof(Pool))
+                else if (fieldType == typeof(Pool))
                 {
                     continue;
                 }
-                else if (typeof(Component).IsAssignableFrom(t))
+                else if (typeof(Component).IsAssignableFrom(fieldType))
                 {
                     GameObject go = Make(field.Name, owner.transform);
-                    if (t == typeof(Telretor.Entities.Text))
+                    if (fieldType == typeof(Telretor.Entities.Text))
                     {
                         go.AddComponent<UnityEngine.UI.Text>();
                     }
-                    else if (typeof(Node).IsAssignableFrom(t))
+                    else if (typeof(Node).IsAssignableFrom(fieldType))
                     {
                         go.AddComponent<Image>();
                     }
-                    Component component = go.AddComponent(t);
+                    Component component = go.AddComponent(fieldType);
                     Fill(component, go);
                     value = component;
                 }
-                else if (t == typeof(Sprite))
+                else if (fieldType == typeof(Sprite))
                 {
                     value = Sprite(field.Name);
                 }
-                else if (t == typeof(Texture) || t == typeof(Texture2D))
+                else if (fieldType == typeof(Texture) || fieldType == typeof(Texture2D))
                 {
                     value = new Texture2D();
                 }
-                else if (t == typeof(RenderTexture))
+                else if (fieldType == typeof(RenderTexture))
                 {
                     value = new RenderTexture();
                 }
-                else if (t == typeof(Material))
+                else if (fieldType == typeof(Material))
                 {
                     value = material;
                 }
-                else if (t == typeof(AudioClip))
+                else if (fieldType == typeof(AudioClip))
                 {
                     value = new AudioClip();
                 }
-                else if (t.IsArray)
+                else if (fieldType.IsArray)
                 {
-                    value = Array.CreateInstance(t.GetElementType(), 0);
+                    value = Array.CreateInstance(fieldType.GetElementType(), 0);
                 }
-                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
                 {
-                    value = Activator.CreateInstance(t);
+                    value = Activator.CreateInstance(fieldType);
                 }
                 else
                 {

@@ -638,9 +638,9 @@ namespace UnityEngine
             return children.ToArray().GetEnumerator();
         }
 
-        public void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform parent, bool worldPositionStays)
         {
-            if (p == parentValue)
+            if (parent == parentValue)
             {
                 return;
             }
@@ -648,7 +648,7 @@ namespace UnityEngine
             Vector3 worldPosition = position;
             Vector3 worldAngles = eulerAngles;
             Vector3 worldScale = lossyScale;
-            SetParentQuiet(p);
+            SetParentQuiet(parent);
             if (worldPositionStays)
             {
                 localScale = parentValue == null ? worldScale : Vector3.Divide(worldScale, parentValue.lossyScale);

@@ -190,9 +190,10 @@ namespace UnityEngine
                 {
                     foreach (Component c in go.components)
                     {
-                        if (c is Collider && ((Collider)c).enabled)
+                        Collider collider = c as Collider;
+                        if (collider != null && collider.enabled)
                         {
-                            found.Add((Collider)c);
+                            found.Add(collider);
                         }
                     }
                 }
