@@ -330,14 +330,14 @@ namespace Telretor.Application.Entities
 			}
 		}
 
-		public virtual void UpdateInfo(int info)
+		public virtual void UpdateInfo(int place)
 		{
 			// Stores the race position, then shows the number followed by what PositionIndex
 			// returns for it.
-			position = info;
+			position = place;
 			if (this.info != null)
 			{
-				this.info.text.SetData(info + controller.environment.PositionIndex(info));
+				this.info.text.SetData(place + controller.environment.PositionIndex(place));
 			}
 		}
 

@@ -218,11 +218,11 @@ namespace Telretor.Application.Entities {
         override protected void DestroyInfo() {
         }
 
-        public override void UpdateInfo(int info) {
+        public override void UpdateInfo(int place) {
             // Takes whether the position changed before the base class stores the new one, and
             // updates the label after, so it shows the new place.
-            bool update = this.position != info;
-            base.UpdateInfo(info);
+            bool update = this.position != place;
+            base.UpdateInfo(place);
             this.controller.screens.game.UpdateRacePosition(update);
         }
 
