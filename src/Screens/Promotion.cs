@@ -64,14 +64,9 @@ namespace Telretor.Application.Screens
                 if (index >= 8)
                 {
                     index = 1;
-                    Storage.SetInt("promotion.index", index);
-                    Storage.Save();
                 }
-                else
-                {
-                    Storage.SetInt("promotion.index", index);
-                    Storage.Save();
-                }
+                Storage.SetInt("promotion.index", index);
+                Storage.Save();
             }
             else
             {
